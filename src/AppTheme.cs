@@ -1,5 +1,6 @@
 using System.Drawing.Drawing2D;
 
+using System.Drawing; using System.Windows.Forms;
 namespace TextToSpeech
 {
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Drawing;
+using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;

@@ -3,6 +3,7 @@ using Microsoft.CognitiveServices.Speech.Audio;
 using NAudio.Wave;
 
 
+using System.Drawing; using System.Windows.Forms;
 namespace TextToSpeech
 {
     public partial class SpeechToTextAudioFile : Form
@@ -12,7 +13,7 @@ namespace TextToSpeech
         /// Recognized callbacks to turn a result offset into a percentage of the whole recording.
         /// </summary>
         private TimeSpan audioDuration;
-        private const string speechKey = "";
+        private static string speechKey => StaticCl.loggedUserObj?.AzureSpeechServiceSecret ?? "";
         private const string speechRegion = "eastus"; // Example: "eastus"
         public SpeechToTextAudioFile()
         {

@@ -1,4 +1,5 @@
 #pragma warning disable CA1416
+using System.Drawing; using System.Windows.Forms;
 namespace TextToSpeech
 {
     public partial class frmFeatureTour : Form

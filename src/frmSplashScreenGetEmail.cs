@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using System.Text;
 using System.Text.RegularExpressions;
 
+using System.Drawing; using System.Windows.Forms;
 namespace TextToSpeech
 {
     public partial class frmSplashScreenGetEmail : Form
