@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using NAudio.Wave;
 using NAudio.Lame;
-using text2speech;
 using System.Threading.Tasks;
 
 namespace TextToSpeech
@@ -14,7 +13,7 @@ namespace TextToSpeech
     public partial class DetailsSpeech : Form
     {
         private BalanceSheet selectedData;
-        private text2speech.clVoices voice;
+        private clVoices voice;
         private WaveOutEvent waveOut;
         private AudioFileReader audioFile;
         private bool isUserSeeking = false;

@@ -125,6 +125,8 @@ namespace TextToSpeech
             try
             {
                 flpMain.SuspendLayout();
+                // Leaving the download page cancels a running download so its file isn't orphaned.
+                (_currentVisibleUc as ucDownloadVideo)?.CancelDownload();
                 // Only the previously shown UC is hidden, not every child of flpMain. This keeps a
                 // switch O(1) and relies on exactly one UC being visible at any time.
                 if (_currentVisibleUc != null && !ReferenceEquals(_currentVisibleUc, uc))
@@ -325,7 +327,7 @@ namespace TextToSpeech
 
         /// <summary>
         /// Routes a nav-item click from the WPF SidebarView (SidebarView.NavItemClicked -> string tag).
-        /// Tag values: speech, voice, speechtext, dubbing, downloadvideo, mediaconvert, history, offer, help.
+        /// Tag values: speech, voice, speechtext, dubbing, downloadvideo, mediaconvert, history, offer, utility, help.
         /// </summary>
         private void WpfSidebar_NavItemClicked(object? sender, string tag)
         {
@@ -362,6 +364,7 @@ namespace TextToSpeech
                     break;
                 case "history": activatePnl(pnlHistory); break;
                 case "offer":   activatePnl(pnlOffer); break;
+                case "utility": activatePnl(pnlUtility); break;
                 case "help":
                     TextToSpeech.Wpf.WpfModalHelper.ShowDialogOver(new TextToSpeech.Wpf.Windows.HelpAboutWindow(), this);
                     // Help opens a modal window instead of a page, so the highlight returns to the
@@ -486,7 +489,7 @@ namespace TextToSpeech
             // continue.
             if (ZalrevioLicenseUtility.LicUtilityCl.LicenseCheckResponse == MagicString.BLOCK.ToString())
             {
-                ZalrevioLicenseUtility.frmAccessBlocked.ShowAndExit(LicUtilityCl.ProductName, "");
+                TextToSpeech.Wpf.Windows.AccessBlockedWindow.ShowAndExit(LicUtilityCl.ProductName, "");
                 return false;
             }
             return true;
@@ -512,12 +515,12 @@ namespace TextToSpeech
                     {
                         Invoke((System.Windows.Forms.MethodInvoker)(() =>
                         {
-                            ZalrevioLicenseUtility.frmAccessBlocked.ShowAndExit(LicUtilityCl.ProductName, "");
+                            TextToSpeech.Wpf.Windows.AccessBlockedWindow.ShowAndExit(LicUtilityCl.ProductName, "");
                         }));
                     }
                     else
                     {
-                        ZalrevioLicenseUtility.frmAccessBlocked.ShowAndExit(LicUtilityCl.ProductName, "");
+                        TextToSpeech.Wpf.Windows.AccessBlockedWindow.ShowAndExit(LicUtilityCl.ProductName, "");
                     }
                     return;
                 }
@@ -571,7 +574,7 @@ namespace TextToSpeech
 
             string roamingFolder = Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                "GalsaRex"
+                "KaizenSpeechStudio"
             );
             string destDbPath = Path.Combine(roamingFolder, "app.db");
 
@@ -729,7 +732,7 @@ namespace TextToSpeech
                             StaticCl.logger.Info("License BLOCK received on startup — exiting.");
                             Invoke((System.Windows.Forms.MethodInvoker)(() =>
                             {
-                                ZalrevioLicenseUtility.frmAccessBlocked.ShowAndExit(LicUtilityCl.ProductName, "");
+                                TextToSpeech.Wpf.Windows.AccessBlockedWindow.ShowAndExit(LicUtilityCl.ProductName, "");
                             }));
                             return;
                         }
@@ -929,6 +932,7 @@ namespace TextToSpeech
                 // displayed counts match the current tier.
                 case "downloadvideo": EnsureUcDownloadVideo(); StaticCl.NavLog("after EnsureUcDownloadVideo"); StaticCl.ucDownloadVideoObj.RefreshFreeLimits(); ShowOnly(StaticCl.ucDownloadVideoObj); UpdatePageHeader("Download Video", "URL + Local"); break;
                 case "mediaconvert": EnsureUcMediaConverter(); StaticCl.NavLog("after EnsureUcMediaConverter"); ShowOnly(StaticCl.ucMediaConverterObj); UpdatePageHeader("Media Convert", "Audio & Video"); break;
+                case "utility":    EnsureUcImprove();        StaticCl.NavLog("after EnsureUcImprove");        ShowOnly(StaticCl.ucImproveObj); UpdatePageHeader("Utility", "Improve, Translate, Ask AI"); break;
             }
             flpMain.ResumeLayout(performLayout: false);
             StaticCl.NavLog("activatePnl EXIT");

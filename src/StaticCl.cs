@@ -1,14 +1,10 @@
-using Azure.AI.OpenAI;
 using ZalrevioLicenseUtility;
-using ZalrevioModel;
-using GalsaRex;
 using NAudio.Wave;
 using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.Diagnostics;
 using System.Drawing;
-using System.Management;
 using System.Net.Http;
 using System.Text;
 

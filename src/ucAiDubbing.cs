@@ -1,10 +1,6 @@
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
-using Microsoft.CognitiveServices.Speech;
-using Microsoft.CognitiveServices.Speech.Audio;
-using TextToSpeech.Helpers;
 using TextToSpeech.Wpf.Views;
-using ZalrevioModel;
 
 namespace TextToSpeech
 {

@@ -1,6 +1,6 @@
 #nullable disable
-using KaizenLicenseUtility;
-using KaizenModel;
+using ZalrevioLicenseUtility;
+using ZalrevioModel;
 using NAudio.Wave;
 using NLog;
 using System;
@@ -24,7 +24,6 @@ using System.Xml;
 using TextToSpeech;
 using TextToSpeech.localFn;
 using TextToSpeech.Wpf.Localization;
-using TextToSpeech.Wpf.ViewModels;
 using TextToSpeech.Wpf.Windows;
 
 namespace TextToSpeech.Wpf.Views
@@ -132,6 +131,7 @@ namespace TextToSpeech.Wpf.Views
                     StaticCl.currentSelectedGender = first.Gender;
                     StaticCl.currentSelectedSpeakername = first.DisplayName;
                     StaticCl.currentSelectedVoice = first;
+                    StaticCl.currentSelectedLangCountryNative = first.PrimaryLang;
                     UpdateDataPoints();
                 }
             }
@@ -146,6 +146,7 @@ namespace TextToSpeech.Wpf.Views
                     StaticCl.currentSelectedGender = first.Gender;
                     StaticCl.currentSelectedSpeakername = first.DisplayName;
                     StaticCl.currentSelectedVoice = first;
+                    StaticCl.currentSelectedLangCountryNative = first.PrimaryLang;
                     UpdateDataPoints();
                 }
             }

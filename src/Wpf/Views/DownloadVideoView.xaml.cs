@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
@@ -688,7 +689,7 @@ namespace TextToSpeech.Wpf.Views
         // FFmpeg
         // ------------------------------------------------------------------
 
-        private static string? FindFFmpeg()
+        internal static string? FindFFmpeg()
         {
             // Return cached path if available (optimization 4.14)
             if (_cachedFFmpegPath != null && (_cachedFFmpegPath == "ffmpeg" || File.Exists(_cachedFFmpegPath)))
@@ -1222,7 +1223,7 @@ namespace TextToSpeech.Wpf.Views
         }
 
         /// <summary>
-        /// Called from MainWindow when the user navigates away.
+        /// Called from MainForm1.ShowOnly when the user navigates away.
         /// Cancels any in-flight download so the file isn't orphaned.
         /// </summary>
         public void CancelDownload()

@@ -6,9 +6,8 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Win32;
 using Markdig;
 using TextToSpeech.Wpf.Localization;
-using TextToSpeech.Wpf.Services;
-using ObmeTor;
-using IxviTro;
+using ZalrevioLicenseUtility;
+using ZalrevioModel;
 
 namespace TextToSpeech.Wpf.Views
 {

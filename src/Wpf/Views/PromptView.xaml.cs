@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Tiktoken;
 using ZalrevioModel;
 using ZalrevioLicenseUtility;
-using TextToSpeech.Wpf.Managers;
 
 namespace TextToSpeech.Wpf.Views;
 

@@ -665,7 +665,8 @@ namespace TextToSpeech.Wpf.Views
                     var voiceToUpdate = context.clVoices.FirstOrDefault(v => v.Id == voice.Id);
                     if (voiceToUpdate != null)
                     {
-                        voiceToUpdate.IsFavoriteVoice = voice.IsFavorite;
+                        voiceToUpdate.IsFavorite = voice.IsFavorite;
+                        context.clVoices.Update(voiceToUpdate);
                         context.SaveChanges();
                     }
                 });
@@ -689,6 +690,7 @@ namespace TextToSpeech.Wpf.Views
                 StaticCl.currentSelectedVoiceShortName  = voice.ShortName;
                 StaticCl.currentSelectedGender          = voice.Gender;
                 StaticCl.currentSelectedSpeakername     = voice.DisplayName;
+                StaticCl.currentSelectedLangCountryNative = voice.PrimaryLang;
 
                 await Task.Run(() =>
                 {
@@ -698,6 +700,7 @@ namespace TextToSpeech.Wpf.Views
                     {
                         voiceToUpdate.NoOfTimesUsed++;
                         voiceToUpdate.LastUsed = DateTime.Now;
+                        context.clVoices.Update(voiceToUpdate);
                         context.SaveChanges();
 
                         // Synchronous marshal from the worker thread. The view-model properties

@@ -754,6 +754,37 @@ namespace TextToSpeech.Wpf.Windows
             }
         }
 
+        /// <summary>
+        /// Flips the voice's favourite flag and saves it, as SelectVoiceView's favourite toggle does,
+        /// then refreshes the picker so the star and the favourites-first order show the change.
+        /// If the save fails, the error is logged and the flag stays flipped in the picker.
+        /// </summary>
+        private async void ToggleVoiceFavorite(clVoices v)
+        {
+            try
+            {
+                v.IsFavorite = !v.IsFavorite;
+                bool isFavorite = v.IsFavorite;
+                await Task.Run(() =>
+                {
+                    using var context = new text2speechDbContext();
+                    var voiceToUpdate = context.clVoices.FirstOrDefault(x => x.Id == v.Id);
+                    if (voiceToUpdate != null)
+                    {
+                        voiceToUpdate.IsFavorite = isFavorite;
+                        // The context does not track queried rows, so the row is marked for update.
+                        context.clVoices.Update(voiceToUpdate);
+                        context.SaveChanges();
+                    }
+                });
+            }
+            catch (Exception ex)
+            {
+                StaticCl.logger?.Error("SsmlEditorWindow.ToggleVoiceFavorite: " + ex.Message);
+            }
+            RefreshVoicePickerList(TxtVoiceSearch.Text ?? "");
+        }
+
         private void LstVoices_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Ignores the selection changes raised while the list itself is being refilled during

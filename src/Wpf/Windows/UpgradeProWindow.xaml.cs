@@ -96,20 +96,20 @@ public partial class UpgradeProWindow : Window
                 {
                     // Releases the previously stored key for this device before activating the
                     // typed one. A failed release is ignored and does not stop activation.
-                    var revokePayload = new z<string, string>(oldKey, KaizenLicenseUtility.LicUtilityCl.UniqueId);
+                    var revokePayload = new z<string, string>(oldKey, ZalrevioLicenseUtility.LicUtilityCl.UniqueId);
                     var revokeJson = JsonConvert.SerializeObject(revokePayload);
-                    await KaizenLicenseUtility.LicUtilityCl.CallAzureFunctionUsingHttpPollyAzureResp(
-                        KaizenLicenseUtility.LicUtilityCl.azFnRevokeLicenseV2, revokeJson, "");
+                    await ZalrevioLicenseUtility.LicUtilityCl.CallAzureFunctionUsingHttpPollyAzureResp(
+                        ZalrevioLicenseUtility.LicUtilityCl.azFnRevokeLicenseV2, revokeJson, "");
                 }
                 catch { /* best-effort */ }
             }
 
-            var data = new KaizenModel.Payload
+            var data = new ZalrevioModel.Payload
             {
-                UniqueId = KaizenLicenseUtility.LicUtilityCl.UniqueId,
+                UniqueId = ZalrevioLicenseUtility.LicUtilityCl.UniqueId,
                 LicenseKey = TxtLicenseKey.Text.ToString(),
-                ProductName = ((KaizenModel.MagicString)33).ToString(),
-                UniqueIdUninc = KaizenLicenseUtility.LicUtilityCl.UniqueIdUninc,
+                ProductName = ((ZalrevioModel.MagicString)33).ToString(),
+                UniqueIdUninc = ZalrevioLicenseUtility.LicUtilityCl.UniqueIdUninc,
             };
 
             var jsonString = JsonConvert.SerializeObject(data);
@@ -117,8 +117,8 @@ public partial class UpgradeProWindow : Window
             // the log.
             Log("Payload: " + JsonConvert.SerializeObject(new { data.UniqueId, data.ProductName, data.UniqueIdUninc }));
 
-            var resp = await KaizenLicenseUtility.LicUtilityCl.CallAzureFunctionUsingHttpPollyGeneric<KaizenModel.AzureResp>(
-                KaizenLicenseUtility.LicUtilityCl.azFnProductActivation, jsonString, "");
+            var resp = await ZalrevioLicenseUtility.LicUtilityCl.CallAzureFunctionUsingHttpPollyGeneric<ZalrevioModel.AzureResp>(
+                ZalrevioLicenseUtility.LicUtilityCl.azFnProductActivation, jsonString, "");
             Log("Response: " + resp?.ResponseResult);
 
             var successBrush = (System.Windows.Media.Brush)FindResource("SuccessBrush");
@@ -134,25 +134,25 @@ public partial class UpgradeProWindow : Window
 
             // The reply is compared against the string forms of these MagicString values; the 0–3
             // branches map to success, already used, expired and invalid as the status texts show.
-            if (resp.ResponseResult == ((KaizenModel.MagicString)3).ToString())
+            if (resp.ResponseResult == ((ZalrevioModel.MagicString)3).ToString())
             {
                 LblLicenseStatus.Text = "Key not valid";
                 LblLicenseStatus.Foreground = errorBrush;
                 Warn("INVALID_KEY");
             }
-            else if (resp.ResponseResult == ((KaizenModel.MagicString)2).ToString())
+            else if (resp.ResponseResult == ((ZalrevioModel.MagicString)2).ToString())
             {
                 LblLicenseStatus.Text = "This license key has expired. Please renew to continue using Pro features.";
                 LblLicenseStatus.Foreground = errorBrush;
                 Warn("KEY_EXPIRED");
             }
-            else if (resp.ResponseResult == ((KaizenModel.MagicString)1).ToString())
+            else if (resp.ResponseResult == ((ZalrevioModel.MagicString)1).ToString())
             {
                 LblLicenseStatus.Text = "Key already activated on another machine";
                 LblLicenseStatus.Foreground = errorBrush;
                 Warn("KEY_ALREADY_USED");
             }
-            else if (resp.ResponseResult == ((KaizenModel.MagicString)0).ToString())
+            else if (resp.ResponseResult == ((ZalrevioModel.MagicString)0).ToString())
             {
                 LblLicenseStatus.Text = "Activation Successful — you can close this window";
                 LblLicenseStatus.Foreground = successBrush;
@@ -170,18 +170,18 @@ public partial class UpgradeProWindow : Window
                 catch (Exception dbEx) { Warn("DB save licence key failed: " + dbEx.Message); }
 
                 // Set before CheckLicense so the check runs against the key just activated.
-                KaizenLicenseUtility.LicUtilityCl.LicenseKey = StaticCl.loggedUserObj.LicenseKey;
+                ZalrevioLicenseUtility.LicUtilityCl.LicenseKey = StaticCl.loggedUserObj.LicenseKey;
                 PopulateSupportDetails(); // refresh License Key display + Copy buttons
                 // Only the reply "PRO" changes the in-memory Pro state; any other result leaves
                 // the earlier success message in place.
-                var re = await KaizenLicenseUtility.LicUtilityCl.CheckLicense(KaizenLicenseUtility.LicUtilityCl.azFnLicCheckV2);
+                var re = await ZalrevioLicenseUtility.LicUtilityCl.CheckLicense(ZalrevioLicenseUtility.LicUtilityCl.azFnLicCheckV2);
                 if (re == "PRO")
                 {
                     StaticCl.isUserPro = true;
-                    StaticCl.CurrentFeatures = KaizenLicenseUtility.LicenseFeatures.GetFeatures(
-                        KaizenLicenseUtility.LicUtilityCl.ProductName,
-                        KaizenLicenseUtility.LicUtilityCl.LicenseTypeFromServer,
-                        KaizenLicenseUtility.LicUtilityCl.LicenseValidUptoFromServer);
+                    StaticCl.CurrentFeatures = ZalrevioLicenseUtility.LicenseFeatures.GetFeatures(
+                        ZalrevioLicenseUtility.LicUtilityCl.ProductName,
+                        ZalrevioLicenseUtility.LicUtilityCl.LicenseTypeFromServer,
+                        ZalrevioLicenseUtility.LicUtilityCl.LicenseValidUptoFromServer);
                     try
                     {
                         // Saved with a new context. A failed save is only logged and does not undo
@@ -241,7 +241,7 @@ public partial class UpgradeProWindow : Window
         try
         {
             string id = "";
-            try { id = KaizenLicenseUtility.LicUtilityCl.UniqueId ?? ""; } catch { }
+            try { id = ZalrevioLicenseUtility.LicUtilityCl.UniqueId ?? ""; } catch { }
             TxtDeviceId.Text = string.IsNullOrWhiteSpace(id) ? "(unavailable)" : id;
 
             string key = StaticCl.loggedUserObj?.LicenseKey ?? "";

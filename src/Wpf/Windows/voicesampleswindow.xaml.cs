@@ -1,4 +1,3 @@
-using ZalrevioLicenseUtility;
 using NAudio.Wave;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using TextToSpeech.Wpf.Localization;
-using TextToSpeech.Wpf.ViewModels;
+using System.Windows.Data;
 using Path = System.IO.Path;
 
 namespace TextToSpeech.Wpf.Windows
@@ -871,6 +870,7 @@ namespace TextToSpeech.Wpf.Windows
                         parts[2] = newLocalPath;
                         samples[sampleIndex] = string.Join(";", parts);
                         voice.VoiceStylesWavfileUrlNPath = string.Join(",", samples);
+                        ctx.clVoices.Update(voice);
                         ctx.SaveChanges();
                     }
                     catch (Exception ex)
