@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Windows.Forms;
 using TextToSpeech.Wpf.Windows;
 
@@ -9,18 +8,6 @@ namespace TextToSpeech
     /// </summary>
     public static class UtilityFn
     {
-        #region --Attributes--
-
-        // Key of a control's Click event in its event list; looked up once, null if not found.
-        private static readonly object? ClickEventKey =
-            typeof(Control).GetField("s_clickEvent", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null)
-            ?? typeof(Control).GetField("EventClick", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
-
-        private static readonly PropertyInfo? EventsProperty =
-            typeof(System.ComponentModel.Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance);
-
-        #endregion
-
         #region --PRO feature prompt--
 
         /// <summary>
@@ -66,16 +53,15 @@ namespace TextToSpeech
         #region --Cursors--
 
         /// <summary>
-        /// Gives the hand cursor to every clickable control under <paramref name="root"/>: links,
-        /// buttons, check boxes and radio buttons, and any other control (label, panel, picture box)
-        /// that has a Click handler.
+        /// Gives the hand cursor to every interactive control under <paramref name="root"/>: links,
+        /// buttons, check boxes and radio buttons.
         /// </summary>
         public static void ApplyHandCursorToInteractiveControls(Control root)
         {
             if (root == null) return;
             foreach (Control c in root.Controls)
             {
-                if (c is LinkLabel || c is ButtonBase || HasClickHandler(c))
+                if (c is LinkLabel || c is ButtonBase)
                 {
                     c.Cursor = Cursors.Hand;
                 }
@@ -83,20 +69,6 @@ namespace TextToSpeech
                 {
                     ApplyHandCursorToInteractiveControls(c);
                 }
-            }
-        }
-
-        private static bool HasClickHandler(Control c)
-        {
-            try
-            {
-                if (ClickEventKey == null || EventsProperty == null) return false;
-                var events = EventsProperty.GetValue(c) as System.ComponentModel.EventHandlerList;
-                return events?[ClickEventKey] != null;
-            }
-            catch
-            {
-                return false;
             }
         }
 

@@ -74,36 +74,24 @@ namespace Microsoft.CognitiveServices.Speech
 
     #region --SpeechConfig--
 
-    /// <summary>The subscription, region, language and voice of a recogniser or synthesiser.</summary>
+    /// <summary>The subscription of a recogniser or synthesiser; nothing of it is sent anywhere.</summary>
     public class SpeechConfig
     {
-        private SpeechConfig(string subscriptionKey, string region)
+        private SpeechConfig()
         {
-            SubscriptionKey = subscriptionKey;
-            Region = region;
         }
-
-        public string SubscriptionKey { get; }
-
-        public string Region { get; }
-
-        public string SpeechRecognitionLanguage { get; set; } = "en-US";
-
-        public string SpeechSynthesisVoiceName { get; set; } = "";
-
-        public SpeechSynthesisOutputFormat OutputFormat { get; private set; } = SpeechSynthesisOutputFormat.Riff24Khz16BitMonoPcm;
 
         /// <summary>Like the SDK, an empty key or region is refused at once.</summary>
         public static SpeechConfig FromSubscription(string subscriptionKey, string region)
         {
             if (string.IsNullOrWhiteSpace(subscriptionKey)) throw new ArgumentNullException(nameof(subscriptionKey));
             if (string.IsNullOrWhiteSpace(region)) throw new ArgumentNullException(nameof(region));
-            return new SpeechConfig(subscriptionKey, region);
+            return new SpeechConfig();
         }
 
+        /// <summary>The audio is always espeak-ng's WAV, so the format asked for is not kept.</summary>
         public void SetSpeechSynthesisOutputFormat(SpeechSynthesisOutputFormat format)
         {
-            OutputFormat = format;
         }
     }
 
@@ -192,7 +180,6 @@ namespace Microsoft.CognitiveServices.Speech
 
     public class SessionEventArgs : EventArgs
     {
-        public string SessionId { get; } = Guid.NewGuid().ToString("N");
     }
 
     public class SpeechRecognitionEventArgs : SessionEventArgs
@@ -234,9 +221,9 @@ namespace Microsoft.CognitiveServices.Speech
 
         public SpeechRecognizer(SpeechConfig speechConfig, AudioConfig audioConfig)
         {
+            // The SDK recognises en-US when no language is set.
             _audio = audioConfig;
-            _language = string.Equals(speechConfig.SpeechRecognitionLanguage, RecognisedLanguage, StringComparison.OrdinalIgnoreCase)
-                ? RecognisedLanguage : null;
+            _language = RecognisedLanguage;
         }
 
         public SpeechRecognizer(SpeechConfig speechConfig, AutoDetectSourceLanguageConfig autoDetectSourceLanguageConfig,
@@ -433,16 +420,13 @@ namespace Microsoft.CognitiveServices.Speech
     /// <summary>One voice of the synthesis voice list.</summary>
     public class VoiceInfo
     {
-        internal VoiceInfo(string name, string locale, string shortName, string localName, SynthesisVoiceGender gender)
+        internal VoiceInfo(string locale, string shortName, string localName, SynthesisVoiceGender gender)
         {
-            Name = name;
             Locale = locale;
             ShortName = shortName;
             LocalName = localName;
             Gender = gender;
         }
-
-        public string Name { get; }
 
         public string Locale { get; }
 
@@ -488,17 +472,9 @@ namespace Microsoft.CognitiveServices.Speech
     /// </summary>
     public class SpeechSynthesizer : IDisposable
     {
-        private readonly SpeechConfig _config;
-
         /// <summary>With a null AudioConfig the audio is only returned in the result, as in the SDK.</summary>
         public SpeechSynthesizer(SpeechConfig speechConfig, AudioConfig? audioConfig)
         {
-            _config = speechConfig;
-        }
-
-        public async Task<SpeechSynthesisResult> SpeakTextAsync(string text)
-        {
-            return await SpeakAsync(text ?? "", ssml: false, EspeakVoiceFor(_config.SpeechSynthesisVoiceName, await ListAsync()));
         }
 
         /// <summary>The SSML must be well-formed XML; its first voice element (or xml:lang) picks the voice.</summary>
@@ -516,16 +492,14 @@ namespace Microsoft.CognitiveServices.Speech
             }
             string? voiceName = doc.Descendants().FirstOrDefault(e => e.Name.LocalName == "voice")?.Attribute("name")?.Value
                 ?? doc.Root?.Attribute(XNamespace.Xml + "lang")?.Value;
-            return await SpeakAsync(ssml!, ssml: true, EspeakVoiceFor(voiceName ?? _config.SpeechSynthesisVoiceName, await ListAsync()));
+            return await SpeakAsync(ssml!, EspeakVoiceFor(voiceName, await ListAsync()));
         }
 
-        public async Task<SynthesisVoicesResult> GetVoicesAsync(string locale = "")
+        public async Task<SynthesisVoicesResult> GetVoicesAsync()
         {
             try
             {
                 var voices = await ListAsync();
-                if (!string.IsNullOrEmpty(locale))
-                    voices = voices.Where(v => v.Locale.StartsWith(locale, StringComparison.OrdinalIgnoreCase)).ToList();
                 return new SynthesisVoicesResult(ResultReason.VoicesListRetrieved, voices);
             }
             catch (Exception ex)
@@ -538,15 +512,14 @@ namespace Microsoft.CognitiveServices.Speech
         {
         }
 
-        private static async Task<SpeechSynthesisResult> SpeakAsync(string input, bool ssml, string espeakVoice)
+        private static async Task<SpeechSynthesisResult> SpeakAsync(string ssml, string espeakVoice)
         {
             string textFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
             string wavFile = Path.ChangeExtension(textFile, ".wav");
             try
             {
-                await File.WriteAllTextAsync(textFile, input, new UTF8Encoding(false));
-                var args = new List<string> { "-v", espeakVoice, "-w", wavFile, "-f", textFile };
-                if (ssml) args.Insert(0, "-m");
+                await File.WriteAllTextAsync(textFile, ssml, new UTF8Encoding(false));
+                var args = new List<string> { "-m", "-v", espeakVoice, "-w", wavFile, "-f", textFile };
                 await Tool.RunAsync("espeak-ng", args, _ => { }, CancellationToken.None);
                 return new SpeechSynthesisResult(ResultReason.SynthesizingAudioCompleted, await File.ReadAllBytesAsync(wavFile));
             }
@@ -592,7 +565,7 @@ namespace Microsoft.CognitiveServices.Speech
                 var gender = parts[2].EndsWith("/F", StringComparison.OrdinalIgnoreCase) ? SynthesisVoiceGender.Female
                     : parts[2].EndsWith("/M", StringComparison.OrdinalIgnoreCase) ? SynthesisVoiceGender.Male
                     : SynthesisVoiceGender.Unknown;
-                voices.Add(new VoiceInfo($"espeak-ng ({parts[4]})", locale, shortName, localName, gender) { EspeakVoice = parts[1] });
+                voices.Add(new VoiceInfo(locale, shortName, localName, gender) { EspeakVoice = parts[1] });
             }, CancellationToken.None);
             return voices;
         }

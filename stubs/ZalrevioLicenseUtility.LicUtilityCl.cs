@@ -113,7 +113,7 @@ namespace ZalrevioLicenseUtility
 
         public static string azFnLicCheckV2 => string.Empty;
         public static string azFnDetailedUsage => string.Empty;
-        public static string azFnCreditCheck => string.Empty;
+        public static string azFnCreditCheck => FunctionUrl("CreditCheck");
         public static string azFnRevokeLicenseV2 => string.Empty;
         public static string azFnProductActivation => ActivationRoute;
         public static string azFnInsertOtp => string.Empty;
