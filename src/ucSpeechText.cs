@@ -8,8 +8,6 @@ namespace TextToSpeech
     /// </summary>
     public class ucSpeechText : UserControl
     {
-        private readonly SpeechToTextAudioFile _form;
-
         #region --Constructor--
 
         /// <summary>
@@ -24,15 +22,15 @@ namespace TextToSpeech
             Name = "ucSpeechText";
             Size = new System.Drawing.Size(1100, 720);
 
-            _form = new SpeechToTextAudioFile
+            var form = new SpeechToTextAudioFile
             {
                 TopLevel = false,
                 FormBorderStyle = FormBorderStyle.None,
                 Dock = DockStyle.Fill,
                 BackColor = AppTheme.Surface
             };
-            Controls.Add(_form);
-            _form.Show();
+            Controls.Add(form);
+            form.Show();
         }
 
         #endregion

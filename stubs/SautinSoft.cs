@@ -16,7 +16,7 @@ namespace SautinSoft
     {
         #region --Fields--
 
-        private string? _path;
+        private string _text = string.Empty;
 
         #endregion
 
@@ -33,28 +33,26 @@ namespace SautinSoft
         }
 
         /// <summary>
-        /// Opens a PDF file and counts its pages.
+        /// Opens a PDF file, counts its pages and reads the text of every page, one after another.
         /// </summary>
         public void OpenPdf(string path)
         {
             using var pdf = PdfDocument.Open(path);
-            _path = path;
             PageCount = pdf.NumberOfPages;
-        }
-
-        /// <summary>
-        /// The text of every page of the open PDF, one page after another.
-        /// </summary>
-        public string ToText()
-        {
-            if (_path == null) return string.Empty;
             var text = new StringBuilder();
-            using var pdf = PdfDocument.Open(_path);
             foreach (var page in pdf.GetPages())
             {
                 text.AppendLine(page.Text);
             }
-            return text.ToString();
+            _text = text.ToString();
+        }
+
+        /// <summary>
+        /// The text of the open PDF (empty when none is open).
+        /// </summary>
+        public string ToText()
+        {
+            return _text;
         }
     }
 }

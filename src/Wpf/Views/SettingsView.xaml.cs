@@ -231,7 +231,7 @@ namespace TextToSpeech.Wpf.Views
             return ts.TotalHours >= 1 ? $"{(int)ts.TotalHours}h {ts.Minutes}m" : $"{ts.Minutes}m {ts.Seconds}s";
         }
 
-        private static string FormatDurationCell(double? seconds)
+        internal static string FormatDurationCell(double? seconds)
         {
             // A missing, zero or negative duration shows as a dash instead of "0:00".
             if (seconds is null or <= 0) return "—";

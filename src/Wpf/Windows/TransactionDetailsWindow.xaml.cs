@@ -70,7 +70,7 @@ public partial class TransactionDetailsWindow : Window
         SetRowVisible(LblPromptCaption, LblPrompt, hasPrompt);
 
         bool hasDuration = _data.DurationSeconds is > 0;
-        if (hasDuration) LblDuration.Text = FormatDuration(_data.DurationSeconds!.Value);
+        if (hasDuration) LblDuration.Text = TextToSpeech.Wpf.Views.SettingsView.FormatDurationCell(_data.DurationSeconds);
         SetRowVisible(LblDurationCaption, LblDuration, hasDuration);
     }
 
@@ -78,15 +78,6 @@ public partial class TransactionDetailsWindow : Window
     {
         caption.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
         value.Visibility   = caption.Visibility;
-    }
-
-    /// <summary>
-    /// The History grid's format: 3725 s gives "1:02:05" and 65 s gives "1:05".
-    /// </summary>
-    private static string FormatDuration(double seconds)
-    {
-        var ts = TimeSpan.FromSeconds(seconds);
-        return ts.TotalHours >= 1 ? $"{(int)ts.TotalHours}:{ts.Minutes:D2}:{ts.Seconds:D2}" : $"{ts.Minutes}:{ts.Seconds:D2}";
     }
 
     private void BtnCopyOriginal_Click(object sender, RoutedEventArgs e) => CopyText(TxtOriginalText.Text);
