@@ -1,6 +1,7 @@
 using System.Drawing.Drawing2D;
+using System.Drawing;
+using System.Windows.Forms;
 
-using System.Drawing; using System.Windows.Forms;
 namespace TextToSpeech
 {
     /// <summary>

@@ -1,9 +1,10 @@
 using Microsoft.CognitiveServices.Speech;
 using Microsoft.CognitiveServices.Speech.Audio;
 using NAudio.Wave;
+using System.Drawing;
+using System.Windows.Forms;
 
 
-using System.Drawing; using System.Windows.Forms;
 namespace TextToSpeech
 {
     public partial class SpeechToTextAudioFile : Form

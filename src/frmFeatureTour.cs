@@ -1,5 +1,7 @@
 #pragma warning disable CA1416
-using System.Drawing; using System.Windows.Forms;
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace TextToSpeech
 {
     public partial class frmFeatureTour : Form

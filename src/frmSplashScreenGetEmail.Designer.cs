@@ -1,4 +1,6 @@
-using System.Drawing; using System.Windows.Forms;
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace TextToSpeech
 {
     partial class frmSplashScreenGetEmail

@@ -3,8 +3,9 @@ using ZalrevioModel;
 using Newtonsoft.Json;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Drawing;
+using System.Windows.Forms;
 
-using System.Drawing; using System.Windows.Forms;
 namespace TextToSpeech
 {
     public partial class frmSplashScreenGetEmail : Form

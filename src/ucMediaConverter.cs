@@ -126,8 +126,7 @@ namespace TextToSpeech
             AppTheme.StyleStatusLabel(lblStatus, "Converting...", AppTheme.Primary);
             try
             {
-                // FindFFmpeg may start "ffmpeg -version" to probe PATH, so it runs off the UI thread.
-                string ffmpegPath = await Task.Run(() => DownloadVideoView.FindFFmpeg());
+                string ffmpegPath = DownloadVideoView.FindFFmpeg();
                 if (ffmpegPath == null)
                 {
                     AppTheme.StyleStatusLabel(lblStatus, "FFmpeg was not found. Put ffmpeg.exe next to the app, in "

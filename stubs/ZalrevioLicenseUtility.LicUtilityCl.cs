@@ -1,7 +1,9 @@
 // Stands in for the maker's licence library (namespace ZalrevioLicenseUtility): LicUtilityCl, the licence
 // check, the device identity and the calls to the maker's cloud functions. The real library is the maker's
 // own and no registry serves it. This stand-in always refuses: no licence check passes, activation answers
-// KEY_NOT_VALID, and telemetry, licence upsert, uninstall tracking and the one-time codes do no network.
+// KEY_NOT_VALID, and telemetry, licence upsert and uninstall tracking do no network. The one-time e-mail
+// codes stand for the maker's sign-in service: they send no mail and answer "ok", so first-run
+// registration can go on.
 // The function URLs come from the environment variable TEXTTOSPEECH_FUNCTIONS_BASEURL (empty by default);
 // an empty URL means no call and a null result.
 using System.Net.Http.Headers;
@@ -167,19 +169,21 @@ namespace ZalrevioLicenseUtility
         }
 
         /// <summary>
-        /// Asks the maker to mail a one-time code. The stand-in sends nothing and answers null.
+        /// Asks the maker to mail a one-time code. The stand-in for the sign-in service sends nothing
+        /// and answers "ok".
         /// </summary>
         public static Task<string?> InsertOtp(string azFn, string clientGuid, string email, string productName)
         {
-            return Task.FromResult<string?>(null);
+            return Task.FromResult<string?>(MagicString.ok.ToString());
         }
 
         /// <summary>
-        /// Checks a one-time code with the maker. The stand-in sends nothing and answers null.
+        /// Checks a one-time code with the maker. The stand-in for the sign-in service sends nothing
+        /// and answers "ok".
         /// </summary>
         public static Task<string?> VerifyOtp(string azFn, string clientGuid, string email, string otp, string productName)
         {
-            return Task.FromResult<string?>(null);
+            return Task.FromResult<string?>(MagicString.ok.ToString());
         }
 
         /// <summary>

@@ -6,8 +6,7 @@ namespace ZalrevioModel
 
     /// <summary>
     /// The names the program compares replies and states with, through their string form. The numbers
-    /// make the activation replies read alike by name (ucOffer) and by number (UpgradeProWindow), and
-    /// 33 is the product name the activation payload and the single-instance mutex use.
+    /// make the activation replies read alike by name (ucOffer) and by number (UpgradeProWindow).
     /// </summary>
     public enum MagicString
     {
@@ -37,7 +36,7 @@ namespace ZalrevioModel
         ok,
         PingAzText,
         TriggerD,
-        GalsaRex = 33,
+        GalsaRex,
     }
 
     #endregion

@@ -15,8 +15,10 @@ public class StartupDatabaseTests
     private static List<string> Columns(Func<string, SqliteCommand> command, string table)
     {
         var names = new List<string>();
-        using var reader = command($"PRAGMA table_info({table})").ExecuteReader();
-        while (reader.Read()) names.Add(reader.GetString(1));
+        using var query = command("SELECT name FROM pragma_table_info($table)");
+        query.Parameters.AddWithValue("$table", table);
+        using var reader = query.ExecuteReader();
+        while (reader.Read()) names.Add(reader.GetString(0));
         return names;
     }
 

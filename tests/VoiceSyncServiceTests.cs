@@ -114,7 +114,7 @@ public class VoiceSyncServiceTests
     {
         var first = await SyncAllAsync();
         string shortName = first.Added[0].ShortName;
-        string sampleUrl = "http://samples.invalid/cheerful.wav";
+        string sampleUrl = "http://samples.invalid/cheerful.wav?sv=1&sig=x";
         string gallery = "[{\"ShortName\":\"" + shortName + "\",\"Description\":\"A warm voice.\"," +
                          "\"Properties\":{\"Personality\":\"Warm,Friendly\",\"AgeGroups\":\"Adult\"}," +
                          "\"Samples\":{\"styleSamples\":[{\"styleName\":\"cheerful\",\"audioFileEndpointWithSas\":\"" + sampleUrl + "\"}]}}]";
@@ -148,7 +148,7 @@ public class VoiceSyncServiceTests
             var item = Assert.Single(withGallery.Updated);
             Assert.Equal("A warm voice.", item.Voice.Description);
             Assert.Equal("Warm,Friendly", item.Voice.Personality);
-            Assert.Equal($"cheerful;{sampleUrl};", item.Voice.VoiceStylesWavfileUrlNPath);
+            Assert.Equal($"cheerful;{sampleUrl};cheerful.wav", item.Voice.VoiceStylesWavfileUrlNPath);
             await service.ApplySyncAsync(withGallery, CancellationToken.None);
 
             // The samples window caches a download by writing its path into the entry.

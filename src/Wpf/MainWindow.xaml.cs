@@ -66,6 +66,35 @@ public partial class MainWindow : Window
     private void Window_Loaded(object sender, RoutedEventArgs e)
     {
         _shell.Show();
+        _shell.VisibleChanged += Shell_VisibleChanged;
+    }
+
+    /// <summary>
+    /// The window follows the shell's visibility: the tray's "Minimize to Tray" hides MainForm1, and
+    /// its items that show it again (ShowAndMaximize) show and activate the window with it.
+    /// </summary>
+    private void Shell_VisibleChanged(object? sender, EventArgs e)
+    {
+        if (_shell.Visible)
+        {
+            Show();
+            Activate();
+        }
+        else
+        {
+            Hide();
+        }
+    }
+
+    /// <summary>
+    /// A close that reaches the window without SC_CLOSE (a plain WM_CLOSE) closes the window but not
+    /// MainForm1; the application is then ended here, since nothing else would call Shutdown.
+    /// </summary>
+    protected override void OnClosed(EventArgs e)
+    {
+        base.OnClosed(e);
+        _shell.VisibleChanged -= Shell_VisibleChanged;
+        if (!_shellClosed) System.Windows.Application.Current?.Shutdown();
     }
 
     protected override void OnSourceInitialized(EventArgs e)

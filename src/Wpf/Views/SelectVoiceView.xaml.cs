@@ -82,11 +82,11 @@ namespace TextToSpeech.Wpf.Views
 
             try
             {
-                // Load all voices from DB on a background thread
+                // Load the active voices from DB on a background thread
                 var voices = await Task.Run(() =>
                 {
                     using var context = new text2speechDbContext();
-                    return context.clVoices.ToList();
+                    return context.clVoices.Where(v => v.IsActive).ToList();
                 });
 
                 _allVoices.Clear();

@@ -24,7 +24,6 @@ public partial class SsmlInfoWindow : Window
                 UseShellExecute = true
             });
         }
-        // As in the other windows' links, a browser that cannot be opened is ignored.
         catch { }
     }
 

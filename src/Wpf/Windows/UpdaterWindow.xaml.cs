@@ -39,8 +39,7 @@ public partial class UpdaterWindow : Window
         try
         {
             string updaterPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpgradeProduct.exe");
-            // The same product name HelpAboutWindow sends when it checks for the update.
-            string productName = MagicString.productName.ToString();
+            string productName = MagicString.StpSpeechStudio.ToString();
 
             ProcessStartInfo psi = new ProcessStartInfo(updaterPath)
             {

@@ -577,7 +577,8 @@ namespace TextToSpeech.Wpf.Windows
                 // The cache file name joins voice Id, sample index and the original file name, so
                 // two voices or two samples with the same file name never share a cache entry. For
                 // example voice 12, sample 2, "greeting.wav" becomes "12_2_greeting.wav".
-                string fullPath = Path.Combine(_cacheDir, fileName);
+                // Once a download has saved it, the stored local path is the cache file itself.
+                string fullPath = File.Exists(localPath) ? localPath : Path.Combine(_cacheDir, fileName);
 
                 if (!File.Exists(fullPath))
                 {

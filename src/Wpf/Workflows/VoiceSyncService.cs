@@ -214,7 +214,8 @@ namespace TextToSpeech.Wpf.Workflows
 
         /// <summary>
         /// The gallery's values, each only when the gallery has one. Style samples are stored as
-        /// "style;url;localPath" entries; a sample whose url is unchanged keeps its downloaded file.
+        /// "style;url;localPath" entries; a sample whose url is unchanged keeps its downloaded file, and
+        /// a new one gets the file name its url ends in, which the samples window's cache name keeps.
         /// </summary>
         private static void ApplyGallery(clVoices row, GalleryEntry entry)
         {
@@ -235,7 +236,7 @@ namespace TextToSpeech.Wpf.Workflows
                 .GroupBy(p => p[1].Trim())
                 .ToDictionary(g => g.Key, g => g.First()[2].Trim());
             row.VoiceStylesWavfileUrlNPath = string.Join(",", samples.Select(s =>
-                $"{s.StyleName};{s.AudioFileEndpointWithSas};{localPaths.GetValueOrDefault(s.AudioFileEndpointWithSas.Trim(), "")}"));
+                $"{s.StyleName};{s.AudioFileEndpointWithSas};{localPaths.GetValueOrDefault(s.AudioFileEndpointWithSas.Trim(), Path.GetFileName(s.AudioFileEndpointWithSas.Split('?')[0].Trim()))}"));
         }
 
         private static void ApplyCatalogueAndGalleryValues(clVoices row, clVoices values)
