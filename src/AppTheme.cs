@@ -482,8 +482,10 @@ namespace TextToSpeech
             {
                 using (var brush = new SolidBrush(AppTheme.PrimaryLight))
                     e.Graphics.FillRectangle(brush, rect);
+                // DrawRectangle draws one pixel past its width and height, so the outline is one
+                // smaller to keep its right and bottom edges inside the item.
                 using (var pen = new Pen(AppTheme.Primary))
-                    e.Graphics.DrawRectangle(pen, rect);
+                    e.Graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
             }
             else
             {

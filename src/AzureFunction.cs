@@ -32,6 +32,9 @@ namespace TextToSpeech
                     // Set the request headers
                     client.DefaultRequestHeaders.Accept.Add(
                         new MediaTypeWithQualityHeaderValue("application/json"));
+                    // A key-protected function takes its key (code) in this header.
+                    if (!string.IsNullOrEmpty(subscriptionKey))
+                        client.DefaultRequestHeaders.Add("x-functions-key", subscriptionKey);
 
                     // Create the request content
                     var content = new StringContent(data, Encoding.UTF8, "application/json");
@@ -79,6 +82,9 @@ namespace TextToSpeech
                     // Set the request headers
                     client.DefaultRequestHeaders.Accept.Add(
                         new MediaTypeWithQualityHeaderValue("application/json"));
+                    // A key-protected function takes its key (code) in this header.
+                    if (!string.IsNullOrEmpty(subscriptionKey))
+                        client.DefaultRequestHeaders.Add("x-functions-key", subscriptionKey);
 
                     // Create the request content
                     var content = new StringContent(data, Encoding.UTF8, "application/json");

@@ -565,12 +565,18 @@ namespace TextToSpeech
         {
             try
             {
-                using (var reader = new AudioFileReader(inputPath))
+                // FFmpeg picks the OGG or FLAC encoder from the output extension.
+                string ffmpegPath = TextToSpeech.Wpf.Views.DownloadVideoView.FindFFmpeg()
+                    ?? throw new FileNotFoundException("FFmpeg was not found.");
+                var psi = new ProcessStartInfo(ffmpegPath) { UseShellExecute = false, CreateNoWindow = true, RedirectStandardError = true };
+                foreach (var arg in new[] { "-i", inputPath, "-y", outputPath })
+                    psi.ArgumentList.Add(arg);
+                using (var process = Process.Start(psi))
                 {
-                    using (var writer = new WaveFileWriter(outputPath, reader.WaveFormat))
-                    {
-                        reader.CopyTo(writer);
-                    }
+                    string stderr = process.StandardError.ReadToEnd();
+                    process.WaitForExit();
+                    if (process.ExitCode != 0)
+                        throw new Exception(stderr.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).LastOrDefault());
                 }
             }
             catch (Exception ex)

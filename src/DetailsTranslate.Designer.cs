@@ -116,9 +116,9 @@ namespace TextToSpeech
             // 
             this.panelContent.AutoScroll = true;
             this.panelContent.BackColor = AppTheme.Surface;
-            this.panelContent.Controls.Add(this.tableLayoutDetails);
-            this.panelContent.Controls.Add(this.groupBoxOriginal);
             this.panelContent.Controls.Add(this.groupBoxTranslated);
+            this.panelContent.Controls.Add(this.groupBoxOriginal);
+            this.panelContent.Controls.Add(this.tableLayoutDetails);
             this.panelContent.Dock = DockStyle.Fill;
             this.panelContent.Location = new Point(0, 60);
             this.panelContent.Name = "panelContent";

@@ -836,7 +836,7 @@ namespace TextToSpeech
                 };
                 string jsonString = JsonConvert.SerializeObject(data);
                 var result = await ZalrevioLicenseUtility.LicUtilityCl.CallAzureFunctionUsingHttpPollyAzureResp(ZalrevioLicenseUtility.LicUtilityCl.azFnCreditCheck, jsonString, "");
-                StaticCl.logger.Info("Current Balance : " + result.CreditBalance.ToString() +" > " + JsonConvert.SerializeObject(result));
+                StaticCl.logger.Info("Current Balance : " + result?.CreditBalance.ToString() +" > " + JsonConvert.SerializeObject(result));
                 if (result != null)
                 {
                     // The balance is stored before the history page refresh, which reads it. The
@@ -914,8 +914,8 @@ namespace TextToSpeech
         private void activatePnl(Panel pnlMyGoals)
         {
             StaticCl.NavLog("activatePnl ENTER (tag=" + pnlMyGoals.Tag + ")");
-            // Layout is suspended for the whole switch. ShowOnly resumes and suspends it again
-            // internally, and this outer resume does no layout pass of its own.
+            // Layout is suspended for the whole switch, so the layout pass that ShowOnly asks for on
+            // a first show waits until this outer resume performs it.
             flpMain.SuspendLayout();
             switch (pnlMyGoals.Tag)
             {
@@ -934,7 +934,7 @@ namespace TextToSpeech
                 case "mediaconvert": EnsureUcMediaConverter(); StaticCl.NavLog("after EnsureUcMediaConverter"); ShowOnly(StaticCl.ucMediaConverterObj); UpdatePageHeader("Media Convert", "Audio & Video"); break;
                 case "utility":    EnsureUcImprove();        StaticCl.NavLog("after EnsureUcImprove");        ShowOnly(StaticCl.ucImproveObj); UpdatePageHeader("Utility", "Improve, Translate, Ask AI"); break;
             }
-            flpMain.ResumeLayout(performLayout: false);
+            flpMain.ResumeLayout(performLayout: true);
             StaticCl.NavLog("activatePnl EXIT");
             // Keep the WPF sidebar highlight in sync.
             var tag = pnlMyGoals.Tag?.ToString();

@@ -207,16 +207,19 @@ namespace TextToSpeech
                         // background. Pressing OK stops it, even if the audio has not finished.
                         MessageBox.Show("Recognition started. Click OK to stop when done.");
                         await recognizer.StopContinuousRecognitionAsync();
-
-                        // Clean up temp WAV if we converted from MP3
-                        if (ext == ".mp3" && File.Exists(wavFile))
-                        {
-                            File.Delete(wavFile);
-                        }
                     }
                     catch (Exception ex)
                     {
                         textBoxResult.Text = "Error: " + ex.Message;
+                    }
+                    finally
+                    {
+                        // Clean up temp WAV if we converted from MP3, after a failure too; the
+                        // recognizer has released it by now.
+                        if (ext == ".mp3" && File.Exists(wavFile))
+                        {
+                            File.Delete(wavFile);
+                        }
                     }
                 }
             }

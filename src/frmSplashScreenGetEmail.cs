@@ -186,9 +186,11 @@ namespace TextToSpeech
                     lblEmailSubmitStatus.ForeColor = AppTheme.Success;
                     StaticCl.loggedUserObj.ClientEmail = txtbxEmail.Text;
                     // This runs without being awaited, so verification never waits for the welcome
-                    // call. Its failures are logged as warnings and never reach the user. It reads
-                    // txtbxEmail and the radio buttons from a pool thread, but by this point those
-                    // controls are disabled.
+                    // call. Its failures are logged as warnings and never reach the user. The
+                    // address and the radio buttons are read here on the UI thread, because the
+                    // form closes while the task runs.
+                    string welcomeEmail = txtbxEmail.Text.Trim();
+                    string welcomeDetails = BuildUserDetailsString();
                     _ = Task.Run(async () =>
                     {
                         try
@@ -196,8 +198,8 @@ namespace TextToSpeech
                             var data = new ZalrevioModel.Payload
                             {
                                 ProductName = MagicString.Zalrevio_SpeechStudio.ToString(),
-                                FromEmail = txtbxEmail.Text.Trim(),
-                                UserDetails = BuildUserDetailsString()
+                                FromEmail = welcomeEmail,
+                                UserDetails = welcomeDetails
                             };
                             string json = JsonConvert.SerializeObject(data);
                             await LicUtilityCl.CallAzureFunctionUsingHttpPollyGeneric<AzureResp>(LicUtilityCl.azFnUserWelcome, json, "");
@@ -209,7 +211,7 @@ namespace TextToSpeech
                         }
                     });
                     // The save runs while the welcome task may still be running. That task only
-                    // reads the text boxes and radio buttons, not the saved user object.
+                    // uses the values read above, not the saved user object.
                     using (var context = new text2speechDbContext())
                     {
                         context.Update(StaticCl.loggedUserObj);

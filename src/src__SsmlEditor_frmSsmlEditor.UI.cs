@@ -96,10 +96,10 @@ namespace TextToSpeech
                 // Ensure footer is docked & visible
                 if (pnlFooter != null)
                 {
-                    // Bringing the docked footer to the front makes it dock before the fill-docked
+                    // Sending the docked footer to the back makes it dock before the fill-docked
                     // split container, so the container can never cover the action buttons.
                     pnlFooter.Dock = DockStyle.Bottom;
-                    pnlFooter.BringToFront();
+                    pnlFooter.SendToBack();
                 }
 
                 // Ensure splitter panels can scroll instead of clipping when space is low
@@ -245,9 +245,10 @@ namespace TextToSpeech
 
             _segments.Add(seg);
             RefreshSegmentList();
-            // Setting the selection fires the list's change event after the refresh, which loads
-            // the new segment into the editor.
+            // The refresh may already have selected the new index with events suppressed, so the
+            // change event does not always fire; the new segment is loaded into the editor here.
             lstSegments.SelectedIndex = _segments.Count - 1;
+            LoadSegmentIntoEditor(GetCurrentSegment());
         }
 
         private void RefreshSegmentList()
@@ -577,8 +578,10 @@ namespace TextToSpeech
             {
                 RefreshSegmentList();
                 // Selects the item that moved into the deleted slot, or the new last item when the
-                // deleted one was at the end.
+                // deleted one was at the end, and loads it: the index often stays the same, so no
+                // change event fires.
                 lstSegments.SelectedIndex = Math.Min(idx, _segments.Count - 1);
+                LoadSegmentIntoEditor(GetCurrentSegment());
             }
             RefreshPreview();
         }

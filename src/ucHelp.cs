@@ -139,7 +139,8 @@ namespace TextToSpeech
             }
             catch (Exception)
             {
-                // Ignore Error: Application will not work if the mail website is down
+                // The mail website may be down; the user is told the message was not sent.
+                lblMailStatus.Text = "Error occured. Kindy reach out via mail";
             }
             finally
             {

@@ -54,6 +54,14 @@ namespace TextToSpeech
             // Moves the track bar twice a second during playback.
             progressTimer = new Timer { Interval = 500 };
             progressTimer.Tick += ProgressTimer_Tick;
+
+            // The timer, the audio device and the open file are released with the control.
+            this.Disposed += (s, e) =>
+            {
+                progressTimer.Dispose();
+                waveOut.Dispose();
+                audioFile?.Dispose();
+            };
         }
         public void PbPlay_Click(object sender, EventArgs e)
         {
@@ -134,6 +142,8 @@ namespace TextToSpeech
         /// </summary>
         private void WaveOut_PlaybackStopped(object sender, StoppedEventArgs e)
         {
+            // Disposing the control stops the device too; the reader is closed by then.
+            if (IsDisposed) return;
             pbPlay.Visible = true;
             pbPause.Visible = false;
             progressTimer.Stop();

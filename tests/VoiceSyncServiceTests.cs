@@ -169,7 +169,7 @@ public class VoiceSyncServiceTests
         }
     }
 
-    private static int FreePort()
+    internal static int FreePort()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
