@@ -674,13 +674,11 @@ namespace TextToSpeech.Wpf.Views
             }
             catch (Exception ex)
             {
+                // The timer and stopwatches are stopped before the error dialog opens, so no tick
+                // rewrites the error status or the step labels. The failed step keeps the text set
+                // by HandleException or by the step itself.
+                StopProgressTracking();
                 HandleException("Translation process failed", ex);
-                // Stopwatches are stopped so that the timer does not keep rewriting step labels.
-                // The failed step keeps the text set by HandleException or by the step itself.
-                _uploadStopwatch.Stop();
-                _translationStopwatch.Stop();
-                _iterationStopwatch.Stop();
-                _downloadStopwatch.Stop();
             }
             finally
             {
@@ -865,11 +863,11 @@ namespace TextToSpeech.Wpf.Views
                     {
                         var response = await client.GetAsync(statusUrl, ct);
                         string json = await response.Content.ReadAsStringAsync(ct);
-                        // This does not check the HTTP status. An error body without a "status"
-                        // property makes GetProperty throw KeyNotFoundException, which is logged
-                        // and rethrown.
+                        // This does not check the HTTP status. A passing error body without a
+                        // "status" property, such as throttling, just waits and polls again, as
+                        // the iteration poll does.
                         using var doc = JsonDocument.Parse(json);
-                        string? status = doc.RootElement.GetProperty("status").GetString();
+                        string? status = doc.RootElement.TryGetProperty("status", out var statusElement) ? statusElement.GetString() : null;
                         LogMessage("Translation status: " + status);
                         if (status == "Succeeded") return (status!, null);
                         if (status == "Failed")
@@ -1000,8 +998,9 @@ namespace TextToSpeech.Wpf.Views
                     string? videoUrl = videoUrlElement.GetString();
                     LogMessage("Downloading from: " + videoUrl);
 
-                    // This request reuses the client that carries the subscription header, so the
-                    // header goes to whatever host videoUrl names.
+                    // The URL carries its own access token and may name another host, so the
+                    // subscription header is taken off the client before the download.
+                    client.DefaultRequestHeaders.Remove("Ocp-Apim-Subscription-Key");
                     var videoResponse = await client.GetAsync(videoUrl, ct);
                     videoResponse.EnsureSuccessStatusCode();
                     using (var stream = await videoResponse.Content.ReadAsStreamAsync(ct))

@@ -644,10 +644,17 @@ namespace TextToSpeech.Wpf.Views
                 }
                 else
                 {
-                    _samplePlayer = new SoundPlayer(wavPath);
-                    _samplePlayer.Play();
+                    var player = _samplePlayer = new SoundPlayer(wavPath);
                     _isSamplePlaying = true;
                     BtnPlaySampleVoice.Content = "⏸";
+                    // PlaySync returns when the sample ends or is stopped; then the button shows ▶
+                    // again, unless another sample has started meanwhile.
+                    _ = Task.Run(player.PlaySync).ContinueWith(_ =>
+                    {
+                        if (_samplePlayer != player) return;
+                        _isSamplePlaying = false;
+                        BtnPlaySampleVoice.Content = "▶";
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
             catch (Exception ex)

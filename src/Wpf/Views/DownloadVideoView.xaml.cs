@@ -587,7 +587,9 @@ namespace TextToSpeech.Wpf.Views
             try
             {
                 var headReq = new HttpRequestMessage(HttpMethod.Head, url);
-                var headResp = await HttpClient.SendAsync(headReq);
+                // The shared client has no timeout of its own, so this check gets one.
+                using var headTimeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+                var headResp = await HttpClient.SendAsync(headReq, headTimeout.Token);
                 headResp.EnsureSuccessStatusCode();
 
                 var contentType = headResp.Content.Headers.ContentType?.MediaType ?? "";
@@ -635,6 +637,9 @@ namespace TextToSpeech.Wpf.Views
                 urlFileName = $"video_{DateTime.Now:yyyyMMdd_HHmmss}.mp4";
             urlFileName = SanitizeFileName(urlFileName);
             string filePath = Path.Combine(DownloadFolder, urlFileName);
+            // An earlier download of the same name is kept: this one gets a timestamp, as YouTube downloads do.
+            if (File.Exists(filePath))
+                filePath = Path.Combine(DownloadFolder, $"{Path.GetFileNameWithoutExtension(urlFileName)}_{DateTime.Now:yyyyMMdd_HHmmss}{Path.GetExtension(urlFileName)}");
             _downloadedFilePath = filePath;
             Directory.CreateDirectory(DownloadFolder);
 
@@ -855,6 +860,8 @@ namespace TextToSpeech.Wpf.Views
                 {
                     try { process.Kill(true); } catch { }
                     StaticCl.logger?.Error("FFmpeg merge cancelled or timed out");
+                    // The user's cancel goes on to the caller's cancel branch; a timeout is a failure.
+                    ct.ThrowIfCancellationRequested();
                     return false;
                 }
 
@@ -868,7 +875,7 @@ namespace TextToSpeech.Wpf.Views
 
                 return File.Exists(outputPath) && new FileInfo(outputPath).Length > 0;
             }
-            catch (Exception ex)
+            catch (Exception ex) when (ex is not OperationCanceledException)
             {
                 try { if (process != null && !process.HasExited) process.Kill(true); } catch { }
                 StaticCl.logger?.Error("FFmpeg merge error: " + ex.Message);
@@ -912,6 +919,8 @@ namespace TextToSpeech.Wpf.Views
                 {
                     try { process.Kill(true); } catch { }
                     StaticCl.logger?.Error("FFmpeg MP3 conversion cancelled or timed out");
+                    // The user's cancel goes on to the caller's cancel branch; a timeout is a failure.
+                    ct.ThrowIfCancellationRequested();
                     return false;
                 }
 
@@ -925,7 +934,7 @@ namespace TextToSpeech.Wpf.Views
 
                 return File.Exists(outputPath) && new FileInfo(outputPath).Length > 0;
             }
-            catch (Exception ex)
+            catch (Exception ex) when (ex is not OperationCanceledException)
             {
                 try { if (process != null && !process.HasExited) process.Kill(true); } catch { }
                 StaticCl.logger?.Error("FFmpeg MP3 conversion error: " + ex.Message);
@@ -1463,7 +1472,8 @@ namespace TextToSpeech.Wpf.Views
                 : NeedsMerge
                     ? VideoOnlyStream!.Size.Bytes + (AudioStream?.Size.Bytes ?? 0)
                     : MuxedStream!.Size.Bytes;
-            public string Container => IsAudioOnly ? "mp3" : "mp4";
+            // A merged download is written as MP4; a pre-muxed one keeps its stream's container.
+            public string Container => IsAudioOnly ? "mp3" : MuxedStream?.Container.Name ?? "mp4";
             public int MaxHeight => IsAudioOnly ? 0
                 : NeedsMerge ? VideoOnlyStream!.VideoQuality.MaxHeight
                 : MuxedStream!.VideoQuality.MaxHeight;

@@ -146,8 +146,8 @@ namespace TextToSpeech.Wpf.Views
                     return;
                 }
 
-                // Any status other than SUCCESS or ERROR leaves the editor and balances untouched
-                // and shows no result message.
+                // Any status other than SUCCESS or ERROR leaves the editor and balances untouched,
+                // shows no result message and clears the processing status.
                 if (response.status == "SUCCESS")
                 {
                     var improved = response.convertedTxt?.ToString() ?? "";
@@ -182,6 +182,10 @@ namespace TextToSpeech.Wpf.Views
                     await context.SaveChangesAsync();
 
                     ShowStatus("Text improved successfully.", StatusType.Success);
+                }
+                else
+                {
+                    ShowStatus("", StatusType.Idle);
                 }
             }
             catch (Exception ex)

@@ -18,7 +18,7 @@ namespace TextToSpeech.Wpf.Views
         private readonly ObservableCollection<VoiceViewModel> _allVoices = new();
         private readonly ObservableCollection<VoiceViewModel> _filteredVoices = new();
         private readonly DispatcherTimer _filterDebounceTimer;
-        private readonly List<LanguageEntry> _languageEntries = new();
+        private readonly ObservableCollection<LanguageEntry> _languageEntries = new();
         private bool _suppressLanguageRefilter;
 
         /// <summary>Advanced filter state: key → set of selected values. Read/written from VoiceFiltersWindow.</summary>

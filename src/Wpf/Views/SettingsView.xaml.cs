@@ -34,9 +34,11 @@ namespace TextToSpeech.Wpf.Views
         private bool _hasMore;
         private bool _isLoading;
 
-        // Generation counter — each page load bumps this; a load whose results
-        // arrive after a newer generation started discards them.
+        // Generation counter — each page load and each reload bumps this; a load whose
+        // results arrive after a newer generation started discards them.
         private int _loadGeneration;
+        // The same for the usage summary, so an older range's totals never overwrite a newer one's.
+        private int _summaryGeneration;
 
         // Voice id -> display name from clVoices, rebuilt on each reload so
         // searching can match a typed voice name. Keys are the ids as strings
@@ -193,6 +195,7 @@ namespace TextToSpeech.Wpf.Views
         // ~100 loaded rows.
         private async Task LoadDurationSummaryAsync(DateTime? from, DateTime? to)
         {
+            var generation = ++_summaryGeneration;
             try
             {
                 var totals = await Task.Run(() =>
@@ -206,6 +209,7 @@ namespace TextToSpeech.Wpf.Views
                         .Select(g => new { g.Key, Total = g.Sum(x => x.DurationSeconds ?? 0) })
                         .ToList();
                 });
+                if (generation != _summaryGeneration) return; // a newer range is loading
 
                 // Activity types are matched exactly. A feature with no rows in the range shows 0
                 // instead of failing.
@@ -246,10 +250,13 @@ namespace TextToSpeech.Wpf.Views
         private async Task ReloadFromScratchAsync()
         {
             // The grid and paging state are reset before any await, so the old rows disappear at
-            // once and the next page starts at offset 0.
+            // once and the next page starts at offset 0. A page load still in flight is made stale
+            // and no longer blocks this reload's own load.
             _filtered.Clear();
             _loadedCount = 0;
             _hasMore = false;
+            _loadGeneration++;
+            _isLoading = false;
 
             try
             {
@@ -274,8 +281,8 @@ namespace TextToSpeech.Wpf.Views
 
         // Pulls the next page of rows from SQL and appends them to the observable
         // collection. Runs on ThreadPool for DB access; appends on UI thread.
-        // Guarded by both _isLoading (single in-flight) and _loadGeneration
-        // (stale-result discard).
+        // Guarded by both _isLoading (single in-flight, reset by a reload) and
+        // _loadGeneration (stale-result discard).
         private async Task LoadPageAsync()
         {
             if (_isLoading) return;
@@ -292,6 +299,9 @@ namespace TextToSpeech.Wpf.Views
             // them.
             var offset = _loadedCount;
             var effectiveCap = hasExplicitRange ? int.MaxValue : PoolCap;
+            // The range is read here on the UI thread, which may change the fields meanwhile.
+            var rangeFrom = _rangeFrom;
+            var rangeTo = _rangeTo;
 
             // VoiceId→displayName lives in a different table (clVoices), so a
             // VoiceName search can never be a server-side LIKE on BalanceSheet —
@@ -311,8 +321,8 @@ namespace TextToSpeech.Wpf.Views
                     using var ctx = new text2speechDbContext();
 
                     IQueryable<BalanceSheet> filtered = ctx.BalanceSheets;
-                    if (_rangeFrom.HasValue) filtered = filtered.Where(x => x.CreateTs >= _rangeFrom.Value);
-                    if (_rangeTo.HasValue) filtered = filtered.Where(x => x.CreateTs <= _rangeTo.Value);
+                    if (rangeFrom.HasValue) filtered = filtered.Where(x => x.CreateTs >= rangeFrom.Value);
+                    if (rangeTo.HasValue) filtered = filtered.Where(x => x.CreateTs <= rangeTo.Value);
                     if (!string.IsNullOrEmpty(search))
                     {
                         filtered = filtered.Where(x =>
@@ -382,7 +392,8 @@ namespace TextToSpeech.Wpf.Views
             }
             finally
             {
-                _isLoading = false;
+                // A stale load leaves the flag to the newer load that owns it.
+                if (generation == _loadGeneration) _isLoading = false;
             }
         }
 

@@ -429,7 +429,9 @@ namespace TextToSpeech.Wpf.Windows
             // Save first, so unsaved edits move with their segment.
             SaveEditorToCurrent();
             (_segments[index], _segments[newIdx]) = (_segments[newIdx], _segments[index]);
+            // The selection follows the moved segment, which may not be the one in the editor.
             _selectedIndex = newIdx;
+            LoadEditorFromSegment(_segments[newIdx]);
             RefreshSegmentList();
         }
 
@@ -443,6 +445,7 @@ namespace TextToSpeech.Wpf.Windows
             clone.Order = _segments.Count;
             _segments.Insert(index + 1, clone);
             _selectedIndex = index + 1;
+            LoadEditorFromSegment(clone);
             RefreshSegmentList();
         }
 
@@ -459,6 +462,8 @@ namespace TextToSpeech.Wpf.Windows
             }
 
             _segments.RemoveAt(index);
+            // A segment removed before the selected one shifts it up by one.
+            if (index < _selectedIndex) _selectedIndex--;
             // The list is never left empty: deleting the last segment creates a fresh placeholder.
             if (_segments.Count == 0) AddNewSegment(initial: true);
             // Clamps the selection into range after removal; if the last item was selected, it

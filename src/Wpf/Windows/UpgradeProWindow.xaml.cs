@@ -277,10 +277,11 @@ public partial class UpgradeProWindow : Window
             // with "(" would be skipped too.
             if (string.IsNullOrWhiteSpace(text) || text.StartsWith("(")) return;
             System.Windows.Clipboard.SetText(text);
+            // A click within 2 s of the last one leaves the restore to that click's timer.
+            if (feedbackLabel.Text == "Copied!") return;
             var original = feedbackLabel.Text;
             feedbackLabel.Text = "Copied!";
-            // Restores the caption after 2 s. Clicking again within that time captures "Copied!"
-            // as the original caption, so the button keeps that text.
+            // Restores the caption after 2 s.
             var t = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
             t.Tick += (_, _) => { feedbackLabel.Text = original; t.Stop(); };
             t.Start();

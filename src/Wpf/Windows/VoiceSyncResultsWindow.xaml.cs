@@ -108,18 +108,18 @@ public partial class VoiceSyncResultsWindow : Window
         var grid = new FrameworkElementFactory(typeof(Grid));
         grid.SetValue(FrameworkElement.MarginProperty, new Thickness(0, 3, 0, 3));
 
-        var col0 = new FrameworkElementFactory(typeof(ColumnDefinition));
+        // Column definitions are not UI elements, so the factory cannot append them as children;
+        // each grid made from the template gets them when it loads.
         // The two star columns share the leftover width equally after the Auto language column.
         // For example, 600 px wide with a 60 px locale plus a 12 px margin leaves 264 px each.
-        col0.SetValue(ColumnDefinition.WidthProperty, new System.Windows.GridLength(1, System.Windows.GridUnitType.Star));
-        var col1 = new FrameworkElementFactory(typeof(ColumnDefinition));
-        col1.SetValue(ColumnDefinition.WidthProperty, new System.Windows.GridLength(1, System.Windows.GridUnitType.Star));
-        var col2 = new FrameworkElementFactory(typeof(ColumnDefinition));
-        col2.SetValue(ColumnDefinition.WidthProperty, System.Windows.GridLength.Auto);
-
-        grid.AppendChild(col0);
-        grid.AppendChild(col1);
-        grid.AppendChild(col2);
+        grid.AddHandler(FrameworkElement.LoadedEvent, new RoutedEventHandler((sender, _) =>
+        {
+            var columns = ((Grid)sender).ColumnDefinitions;
+            if (columns.Count > 0) return;
+            columns.Add(new ColumnDefinition { Width = new System.Windows.GridLength(1, System.Windows.GridUnitType.Star) });
+            columns.Add(new ColumnDefinition { Width = new System.Windows.GridLength(1, System.Windows.GridUnitType.Star) });
+            columns.Add(new ColumnDefinition { Width = System.Windows.GridLength.Auto });
+        }));
 
         var name = new FrameworkElementFactory(typeof(TextBlock));
         name.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("DisplayName"));

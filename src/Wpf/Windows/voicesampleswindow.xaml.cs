@@ -573,11 +573,14 @@ namespace TextToSpeech.Wpf.Windows
 
                 SetLoading(btn, status, "Loading audio…");
 
-                string fileName = $"{_voice.Id}_{index}_{Path.GetFileName(localPath)}";
+                string cachePrefix = $"{_voice.Id}_{index}_";
+                string fileName = Path.GetFileName(localPath);
+                if (!fileName.StartsWith(cachePrefix, StringComparison.Ordinal)) fileName = cachePrefix + fileName;
                 // The cache file name joins voice Id, sample index and the original file name, so
                 // two voices or two samples with the same file name never share a cache entry. For
                 // example voice 12, sample 2, "greeting.wav" becomes "12_2_greeting.wav".
-                // Once a download has saved it, the stored local path is the cache file itself.
+                // Once a download has saved it, the stored local path is the cache file itself,
+                // whose name already carries the prefix.
                 string fullPath = File.Exists(localPath) ? localPath : Path.Combine(_cacheDir, fileName);
 
                 if (!File.Exists(fullPath))
@@ -829,7 +832,9 @@ namespace TextToSpeech.Wpf.Windows
                     File.Move(tempPath, localPath);
                     break;
                 }
-                catch (OperationCanceledException) { throw; }
+                // A client timeout is also an OperationCanceledException; only the caller's
+                // cancellation ends the download, a timeout is retried like any other failure.
+                catch (OperationCanceledException) when (ct.IsCancellationRequested) { throw; }
                 catch (Exception ex)
                 {
                     retryCount++;
