@@ -648,12 +648,14 @@ namespace TextToSpeech.Wpf.Views
                     _isSamplePlaying = true;
                     BtnPlaySampleVoice.Content = "⏸";
                     // PlaySync returns when the sample ends or is stopped; then the button shows ▶
-                    // again, unless another sample has started meanwhile.
-                    _ = Task.Run(player.PlaySync).ContinueWith(_ =>
+                    // again, unless another sample has started meanwhile. A file it cannot play
+                    // opens the samples dialog, as a failure below does.
+                    _ = Task.Run(player.PlaySync).ContinueWith(t =>
                     {
                         if (_samplePlayer != player) return;
                         _isSamplePlaying = false;
                         BtnPlaySampleVoice.Content = "▶";
+                        if (t.IsFaulted) { StaticCl.logger?.Error("BtnPlaySampleVoice_Click: " + t.Exception?.InnerException?.Message); OpenVoiceSamplesForm(voice); }
                     }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
