@@ -568,16 +568,9 @@ namespace TextToSpeech
                 // FFmpeg picks the OGG or FLAC encoder from the output extension.
                 string ffmpegPath = TextToSpeech.Wpf.Views.DownloadVideoView.FindFFmpeg()
                     ?? throw new FileNotFoundException("FFmpeg was not found.");
-                var psi = new ProcessStartInfo(ffmpegPath) { UseShellExecute = false, CreateNoWindow = true, RedirectStandardError = true };
-                foreach (var arg in new[] { "-i", inputPath, "-y", outputPath })
-                    psi.ArgumentList.Add(arg);
-                using (var process = Process.Start(psi))
-                {
-                    string stderr = process.StandardError.ReadToEnd();
-                    process.WaitForExit();
-                    if (process.ExitCode != 0)
-                        throw new Exception(stderr.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).LastOrDefault());
-                }
+                // The export already runs on a worker thread, so waiting here blocks no UI.
+                string error = ucMediaConverter.ConvertWithFFmpeg(ffmpegPath, inputPath, "", outputPath).GetAwaiter().GetResult();
+                if (error != null) throw new Exception(error);
             }
             catch (Exception ex)
             {

@@ -167,7 +167,7 @@ namespace TextToSpeech
         /// Runs "ffmpeg -i input [args] -y output". Returns null on success, otherwise the last
         /// line FFmpeg wrote to stderr (the whole stderr is logged).
         /// </summary>
-        private static async Task<string> ConvertWithFFmpeg(string ffmpegPath, string inputPath, string args, string outputPath)
+        internal static async Task<string> ConvertWithFFmpeg(string ffmpegPath, string inputPath, string args, string outputPath)
         {
             var psi = new System.Diagnostics.ProcessStartInfo(ffmpegPath)
             {
