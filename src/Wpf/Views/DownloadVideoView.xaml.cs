@@ -36,7 +36,7 @@ namespace TextToSpeech.Wpf.Views
         private List<QualityOption>? _currentQualityOptions;
         private List<QualityOption>? _currentAudioOnlyOptions;
 
-        // Cache for FFmpeg path (optimization 4.14)
+        // Cache for FFmpeg path
         private static string? _cachedFFmpegPath;
 
         // Busy/status blink timer — alternates the busy status text between
@@ -696,7 +696,7 @@ namespace TextToSpeech.Wpf.Views
 
         internal static string? FindFFmpeg()
         {
-            // Return cached path if available (optimization 4.14)
+            // Return cached path if available
             if (_cachedFFmpegPath != null && (_cachedFFmpegPath == "ffmpeg" || File.Exists(_cachedFFmpegPath)))
             {
                 return _cachedFFmpegPath;
