@@ -459,9 +459,9 @@ namespace TextToSpeech.Wpf.Views
         /// </summary>
         private static bool Matches(VoiceViewModel v, string needle)
         {
-            bool c(string? s) => !string.IsNullOrEmpty(s) && s!.IndexOf(needle, StringComparison.OrdinalIgnoreCase) >= 0;
-            return c(v.DisplayName) || c(v.ShortName) || c(v.Description) || c(v.AllLanguages)
-                || c(v.VoiceStyleNames) || c(v.FrontendVoiceType) || c(v.Personality) || c(v.TailoredScenarios);
+            bool FieldMatches(string? s) => !string.IsNullOrEmpty(s) && s!.IndexOf(needle, StringComparison.OrdinalIgnoreCase) >= 0;
+            return FieldMatches(v.DisplayName) || FieldMatches(v.ShortName) || FieldMatches(v.Description) || FieldMatches(v.AllLanguages)
+                || FieldMatches(v.VoiceStyleNames) || FieldMatches(v.FrontendVoiceType) || FieldMatches(v.Personality) || FieldMatches(v.TailoredScenarios);
         }
 
         private void UpdateCountAndChrome(string selectedLang, string quick, string search, Dictionary<string, HashSet<string>> advanced)
