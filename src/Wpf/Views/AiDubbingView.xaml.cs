@@ -171,7 +171,7 @@ namespace TextToSpeech.Wpf.Views
             // Each locale gets its own row, so a language with 18 locales produces 18 entries.
             // Separate lists with separate item instances are built for source and target, so the
             // two combos never share objects.
-            var list = new List<LanguageItem>();
+            var targetList = new List<LanguageItem>();
             var sourceList = new List<LanguageItem>();
             foreach (var entry in languages)
             {
@@ -179,11 +179,11 @@ namespace TextToSpeech.Wpf.Views
                 var native = entry.Value.NativeName;
                 foreach (var locale in entry.Value.Locales)
                 {
-                    list.Add(new LanguageItem { DisplayName = $"{langName} ({native}) - {locale}", Locale = locale });
+                    targetList.Add(new LanguageItem { DisplayName = $"{langName} ({native}) - {locale}", Locale = locale });
                     sourceList.Add(new LanguageItem { DisplayName = $"{langName} ({native}) - {locale}", Locale = locale });
                 }
             }
-            CmbTargetLang.ItemsSource = list;
+            CmbTargetLang.ItemsSource = targetList;
             CmbSourceLang.ItemsSource = sourceList;
         }
 
