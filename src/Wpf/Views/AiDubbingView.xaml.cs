@@ -265,12 +265,12 @@ namespace TextToSpeech.Wpf.Views
                     errEl.ValueKind == JsonValueKind.Object) root = errEl;
                 if (root.ValueKind == JsonValueKind.Object)
                 {
-                    string code = root.TryGetProperty("code", out var c) && c.ValueKind == JsonValueKind.String ? (c.GetString() ?? "") : "";
-                    string msg = root.TryGetProperty("message", out var m) && m.ValueKind == JsonValueKind.String ? (m.GetString() ?? "") : "";
+                    string code = root.TryGetProperty("code", out var codeEl) && codeEl.ValueKind == JsonValueKind.String ? (codeEl.GetString() ?? "") : "";
+                    string msg = root.TryGetProperty("message", out var messageEl) && messageEl.ValueKind == JsonValueKind.String ? (messageEl.GetString() ?? "") : "";
                     if ((root.TryGetProperty("innerError", out var inner) || root.TryGetProperty("innererror", out inner)) &&
-                        inner.ValueKind == JsonValueKind.Object && inner.TryGetProperty("message", out var im) && im.ValueKind == JsonValueKind.String)
+                        inner.ValueKind == JsonValueKind.Object && inner.TryGetProperty("message", out var innerMessageEl) && innerMessageEl.ValueKind == JsonValueKind.String)
                     {
-                        string innerMsg = im.GetString() ?? "";
+                        string innerMsg = innerMessageEl.GetString() ?? "";
                         // The inner message is appended only when it adds text: for example, msg
                         // "Bad request" with inner "Invalid locale" gives "Bad request (Invalid
                         // locale)". An identical inner message is dropped.
