@@ -529,8 +529,8 @@ namespace TextToSpeech.Wpf.Views
                 var bs = new BalanceSheet
                 {
                     StartBalance             = StaticCl.StartBalance,
-                    ActCost                  = Convert.ToDecimal(StaticCl.CurrentCost),
-                    EndBalance               = Convert.ToDecimal(StaticCl.CurrentBalance),
+                    ActCost                  = StaticCl.CurrentCost,
+                    EndBalance               = StaticCl.CurrentBalance,
                     ActivityType             = "Speech",
                     CreateTs                 = DateTime.Now,
                     OrigText                 = text,
