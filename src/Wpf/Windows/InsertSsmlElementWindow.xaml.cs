@@ -103,7 +103,7 @@ namespace TextToSpeech.Wpf.Windows
                 // Cleared first so that calling this again replaces the items instead of appending
                 // to them.
                 CmbFieldA.Items.Clear();
-                foreach (var i in comboItems) CmbFieldA.Items.Add(i);
+                foreach (var item in comboItems) CmbFieldA.Items.Add(item);
                 // Selecting the first item means the builders' "?? default" fallbacks only apply
                 // if the item list is empty.
                 if (CmbFieldA.Items.Count > 0) CmbFieldA.SelectedIndex = 0;
@@ -127,7 +127,7 @@ namespace TextToSpeech.Wpf.Windows
                 CmbFieldB.Visibility = Visibility.Visible;
                 TxtFieldB.Visibility = Visibility.Collapsed;
                 CmbFieldB.Items.Clear();
-                foreach (var i in comboItems) CmbFieldB.Items.Add(i);
+                foreach (var item in comboItems) CmbFieldB.Items.Add(item);
                 if (CmbFieldB.Items.Count > 0) CmbFieldB.SelectedIndex = 0;
             }
             else
@@ -297,15 +297,15 @@ namespace TextToSpeech.Wpf.Windows
 
         private string BuildSayAsTag()
         {
-            string as_  = CmbFieldA.SelectedItem?.ToString() ?? "cardinal";
+            string interpretAs = CmbFieldA.SelectedItem?.ToString() ?? "cardinal";
             string inner = TextOrSelection("[your text]");
             string fmt  = "";
             // The format attribute is added only for "date" and only when a format is selected.
             // For any other interpret-as value, the format combo is ignored even if it still holds
             // a selection.
-            if (as_ == "date" && CmbFieldB.SelectedItem is { } f)
-                fmt = $" format=\"{EscapeAttr(f.ToString())}\"";
-            return $"<say-as interpret-as=\"{EscapeAttr(as_)}\"{fmt}>{EscapeXml(inner)}</say-as>";
+            if (interpretAs == "date" && CmbFieldB.SelectedItem is { } dateFormat)
+                fmt = $" format=\"{EscapeAttr(dateFormat.ToString())}\"";
+            return $"<say-as interpret-as=\"{EscapeAttr(interpretAs)}\"{fmt}>{EscapeXml(inner)}</say-as>";
         }
 
         private string BuildPhonemeTag(bool silent)
