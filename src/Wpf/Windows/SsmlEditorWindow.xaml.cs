@@ -358,27 +358,27 @@ namespace TextToSpeech.Wpf.Windows
             Grid.SetColumn(lblPreview, 1); Grid.SetRow(lblPreview, 2);
 
             // Inline micro action icons
-            var actions2 = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            actions2.Children.Add(MicroIcon("\uE74A", "Move up",   _ => MoveSegment(index, -1), enabled: index > 0));
+            var actions = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+            actions.Children.Add(MicroIcon("\uE74A", "Move up",   _ => MoveSegment(index, -1), enabled: index > 0));
             // Move up is disabled on the first card and Move down on the last, matching the range
             // check in MoveSegment.
-            actions2.Children.Add(MicroIcon("\uE74B", "Move down", _ => MoveSegment(index, 1),  enabled: index < _segments.Count - 1));
-            actions2.Children.Add(MicroIcon("\uE8C8", "Duplicate", _ => DuplicateSegment(index), enabled: true));
-            actions2.Children.Add(MicroIcon("\uE74D", "Delete",    _ => DeleteSegment(index),    enabled: true));
-            actions2.Visibility = isActive ? Visibility.Visible : Visibility.Collapsed;
+            actions.Children.Add(MicroIcon("\uE74B", "Move down", _ => MoveSegment(index, 1),  enabled: index < _segments.Count - 1));
+            actions.Children.Add(MicroIcon("\uE8C8", "Duplicate", _ => DuplicateSegment(index), enabled: true));
+            actions.Children.Add(MicroIcon("\uE74D", "Delete",    _ => DeleteSegment(index),    enabled: true));
+            actions.Visibility = isActive ? Visibility.Visible : Visibility.Collapsed;
             // Reveal micro-actions on card hover
-            card.MouseEnter += (_, _) => actions2.Visibility = Visibility.Visible;
+            card.MouseEnter += (_, _) => actions.Visibility = Visibility.Visible;
             // isActive is captured when the card is built, so hover-out restores the state the
             // card had at that moment.
-            card.MouseLeave += (_, _) => actions2.Visibility = isActive ? Visibility.Visible : Visibility.Collapsed;
+            card.MouseLeave += (_, _) => actions.Visibility = isActive ? Visibility.Visible : Visibility.Collapsed;
 
             var titlePanel = new Grid();
             titlePanel.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             titlePanel.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             Grid.SetColumn(lblSpeaker, 0);
             titlePanel.Children.Add(lblSpeaker);
-            Grid.SetColumn(actions2, 1);
-            titlePanel.Children.Add(actions2);
+            Grid.SetColumn(actions, 1);
+            titlePanel.Children.Add(actions);
             Grid.SetColumn(titlePanel, 1); Grid.SetRow(titlePanel, 0);
 
             grid.Children.Add(badge);
@@ -970,10 +970,10 @@ namespace TextToSpeech.Wpf.Windows
         // wrap the selected text, others are inserted at the cursor.
         private void MenuInsert_Click(object sender, RoutedEventArgs e)
         {
-            if ((sender as MenuItem)?.Tag is not string styleName) return;
+            if ((sender as MenuItem)?.Tag is not string elementName) return;
             // The Tag must name an SsmlElementType member exactly; "Break" on the custom-pause
             // item goes this route too.
-            if (!Enum.TryParse<SsmlElementType>(styleName, out var type)) return;
+            if (!Enum.TryParse<SsmlElementType>(elementName, out var type)) return;
 
             var selected = TxtSegmentText.SelectedText ?? "";
             var dlg = new InsertSsmlElementWindow(type, selected) { Owner = this };

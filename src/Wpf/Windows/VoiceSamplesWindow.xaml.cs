@@ -494,7 +494,7 @@ namespace TextToSpeech.Wpf.Windows
 
             chrome.Waveform.Visibility = Visibility.Visible;
 
-            var sb     = new Storyboard { RepeatBehavior = RepeatBehavior.Forever };
+            var storyboard = new Storyboard { RepeatBehavior = RepeatBehavior.Forever };
             // Seeding from the card index gives each card a different but repeatable bar pattern;
             // card 0 uses seed 7, card 1 uses 1007.
             var rnd    = new Random(index * 1000 + 7);   // seed per-card so bars aren't in lock-step
@@ -520,15 +520,15 @@ namespace TextToSpeech.Wpf.Windows
                 };
                 Storyboard.SetTarget(anim, bar);
                 Storyboard.SetTargetProperty(anim, new PropertyPath(HeightProperty));
-                sb.Children.Add(anim);
+                storyboard.Children.Add(anim);
             }
 
             // isControllable: true is required so StopWaveform can later stop this Storyboard
             // through Stop(this).
-            sb.Begin(this, isControllable: true);
+            storyboard.Begin(this, isControllable: true);
             // The record is immutable, so the new Storyboard is stored by replacing the dictionary
             // entry.
-            _cards[index] = chrome with { Storyboard = sb };
+            _cards[index] = chrome with { Storyboard = storyboard };
         }
 
         private void StopWaveform(int index)
@@ -635,9 +635,9 @@ namespace TextToSpeech.Wpf.Windows
                         lock (_lock)
                         {
                             _downloading[index] = false;
-                            if (_downloadCts.TryGetValue(index, out var tcs))
+                            if (_downloadCts.TryGetValue(index, out var tokenSource))
                             {
-                                try { tcs.Dispose(); } catch { }
+                                try { tokenSource.Dispose(); } catch { }
                                 _downloadCts.Remove(index);
                             }
                         }
