@@ -76,7 +76,7 @@ namespace TextToSpeech.Wpf.Views
                 }
 
                 var pricePerThousandInput = 0.01f;
-                var pricePerThousandOutput = (float)0.03;
+                var pricePerThousandOutput = 0.03f;
                 // The cost is worked out in double and then converted to decimal; 1000 input
                 // tokens give 0.01 and 1500 estimated output tokens give 0.045, for 0.055 in
                 // total.
