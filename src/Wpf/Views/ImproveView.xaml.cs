@@ -150,7 +150,7 @@ namespace TextToSpeech.Wpf.Views
                 // shows no result message and clears the processing status.
                 if (response.status == "SUCCESS")
                 {
-                    var improved = response.convertedTxt?.ToString() ?? "";
+                    var improved = response.convertedTxt ?? "";
 
                     // Server values replace the local estimate; the figures worked out above are
                     // not stored.

@@ -187,7 +187,7 @@ public partial class PromptView : UserControl
 
             if (response.status == "SUCCESS")
             {
-                var output = response.convertedTxt?.ToString() ?? "";
+                var output = response.convertedTxt ?? "";
                 StaticCl.CurrentCost = Convert.ToDecimal(response.costIncurred);
                 StaticCl.CurrentBalance = Convert.ToDecimal(response.currentBalance);
                 StaticCl.StartBalance = Convert.ToDecimal(response.startBalance);
