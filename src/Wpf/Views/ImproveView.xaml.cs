@@ -61,12 +61,12 @@ namespace TextToSpeech.Wpf.Views
                 // Output is estimated as one and a half times the input, so the 4050 cap is
                 // reached at about 2700 input tokens; 2000 input tokens gives an estimate of 3000
                 // and passes.
-                var tempOutputToken = (int)(1.5f * inputToken);
+                var estimatedOutputToken = (int)(1.5f * inputToken);
                 // The limit applies to the estimated output, not the input, so a prompt is refused
                 // when its projected output is over 4050 tokens.
-                if (tempOutputToken > 4050)
+                if (estimatedOutputToken > 4050)
                 {
-                    var msg = $"Max tokens supported is 4050 and you currently have {tempOutputToken}. " +
+                    var msg = $"Max tokens supported is 4050 and you currently have {estimatedOutputToken}. " +
                               "Kindly revise your text or contact support@speechstudio.example if you have specific needs.";
                     MessageBox.Show(msg, L.Get("T_TokenLimit"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     // Returning here skips the success path, but the finally block still
@@ -81,7 +81,7 @@ namespace TextToSpeech.Wpf.Views
                 // tokens give 0.01 and 1500 estimated output tokens give 0.045, for 0.055 in
                 // total.
                 var cost = (decimal)((inputToken / 1000.0 * pricePerThousandInput) +
-                                     (tempOutputToken / 1000.0 * pricePerThousandOutput));
+                                     (estimatedOutputToken / 1000.0 * pricePerThousandOutput));
                 var costIncurred = Math.Round(cost, 5);
                 var roundedValue = UtilityFn.CeilLastDigit(costIncurred, 4);
 
