@@ -113,17 +113,16 @@ public partial class VoiceFiltersWindow : Window
                 Margin = new Thickness(2, 2, 0, 0)
             });
 
-        foreach (var v in values)
+        foreach (var value in values)
         {
-            var s = v;
-            if (string.IsNullOrWhiteSpace(s)) continue;
+            if (string.IsNullOrWhiteSpace(value)) continue;
 
             var btn = new Button
             {
-                Content = s,
+                Content = value,
                 Tag = null,
                 Style = (Style)FindResource("FilterChip"),
-                DataContext = $"{category}:{s}"
+                DataContext = $"{category}:{value}"
             };
             btn.Click += FilterButton_Click;
             panel.Children.Add(btn);
