@@ -129,14 +129,14 @@ public partial class VoiceSyncResultsWindow : Window
         name.SetValue(Grid.ColumnProperty, 0);
         grid.AppendChild(name);
 
-        var neural = new FrameworkElementFactory(typeof(TextBlock));
-        neural.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("ShortName"));
-        neural.SetValue(TextBlock.FontSizeProperty, 11.0);
-        neural.SetValue(TextBlock.ForegroundProperty, new System.Windows.Media.SolidColorBrush(
+        var shortName = new FrameworkElementFactory(typeof(TextBlock));
+        shortName.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("ShortName"));
+        shortName.SetValue(TextBlock.FontSizeProperty, 11.0);
+        shortName.SetValue(TextBlock.ForegroundProperty, new System.Windows.Media.SolidColorBrush(
             System.Windows.Media.Color.FromRgb(100, 116, 139)));
-        neural.SetValue(TextBlock.TextTrimmingProperty, TextTrimming.CharacterEllipsis);
-        neural.SetValue(Grid.ColumnProperty, 1);
-        grid.AppendChild(neural);
+        shortName.SetValue(TextBlock.TextTrimmingProperty, TextTrimming.CharacterEllipsis);
+        shortName.SetValue(Grid.ColumnProperty, 1);
+        grid.AppendChild(shortName);
 
         var locale = new FrameworkElementFactory(typeof(TextBlock));
         locale.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("Language"));
