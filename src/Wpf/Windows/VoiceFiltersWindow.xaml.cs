@@ -58,7 +58,7 @@ public partial class VoiceFiltersWindow : Window
         lock (_filterLock)
         {
             // A category with no entry counts as 0, which collapses its badge.
-            count = _parent.ActiveFilters.TryGetValue(key, out var s) ? s.Count : 0;
+            count = _parent.ActiveFilters.TryGetValue(key, out var values) ? values.Count : 0;
         }
         if (count > 0)
         {
