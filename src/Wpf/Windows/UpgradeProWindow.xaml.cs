@@ -282,9 +282,9 @@ public partial class UpgradeProWindow : Window
             var original = feedbackLabel.Text;
             feedbackLabel.Text = "Copied!";
             // Restores the caption after 2 s.
-            var t = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
-            t.Tick += (_, _) => { feedbackLabel.Text = original; t.Stop(); };
-            t.Start();
+            var timer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
+            timer.Tick += (_, _) => { feedbackLabel.Text = original; timer.Stop(); };
+            timer.Start();
         }
         catch { }
     }
