@@ -158,8 +158,7 @@ namespace TextToSpeech
         private Version GetCurrentDllVersion()
         {
             Assembly CurrentAssembly = System.Reflection.Assembly.GetAssembly(typeof(MainForm1));
-            var version = CurrentAssembly.GetName().Version;
-            return version;
+            return CurrentAssembly.GetName().Version;
         }
 
         /// <summary>
