@@ -98,8 +98,8 @@ namespace TextToSpeech
             this.pbFolder.TabStop = false;
             this.toolTip1.SetToolTip(this.pbFolder, "Open File Location");
             this.pbFolder.Click += new System.EventHandler(this.pbFolder_Click);
-            this.pbFolder.MouseEnter += new System.EventHandler(this.pbClose_MouseEnter);
-            this.pbFolder.MouseLeave += new System.EventHandler(this.pbClose_MouseLeave);
+            this.pbFolder.MouseEnter += new System.EventHandler(this.pbFolder_MouseEnter);
+            this.pbFolder.MouseLeave += new System.EventHandler(this.pbFolder_MouseLeave);
             // 
             // lblDuration
             // 

@@ -163,12 +163,12 @@ namespace TextToSpeech
                 }
             }
         }
-        private void pbClose_MouseEnter(object sender, EventArgs e)
+        private void pbFolder_MouseEnter(object sender, EventArgs e)
         {
             Cursor = Cursors.Hand;
         }
 
-        private void pbClose_MouseLeave(object sender, EventArgs e)
+        private void pbFolder_MouseLeave(object sender, EventArgs e)
         {
             Cursor = Cursors.Default;
         }
