@@ -155,18 +155,18 @@ namespace TextToSpeech
         private void ucOfferusercontrol_VisibleChanged(object sender, EventArgs e)
         {
             if (!Visible) return;
-            var u = StaticCl.loggedUserObj;
-            txtSpeechSecret.Text = u.AzureSpeechServiceSecret ?? "";
-            chkUseSpeech.Checked = u.UseAzureKeysSpeechService;
-            txtTranslationSecret.Text = u.AzureTranslationSecret ?? "";
-            chkUseTranslation.Checked = u.UseAzureKeysTranslationService;
-            txtOpenAiEndpoint.Text = u.AzureOpenAiEndpoint ?? "";
-            txtOpenAiSecret.Text = u.AzureOpenAiSecret ?? "";
-            txtOpenAiModel.Text = u.AzureOpenAiModel ?? "";
-            chkUseOpenAi.Checked = u.UseAzureKeysOpenAi;
-            txtBlobConnectionString.Text = u.AzureBlobConnectionString ?? "";
-            txtBlobName.Text = u.AzureBlobName ?? "";
-            chkUseBlob.Checked = u.UseAzureKeysBlobDetails;
+            var user = StaticCl.loggedUserObj;
+            txtSpeechSecret.Text = user.AzureSpeechServiceSecret ?? "";
+            chkUseSpeech.Checked = user.UseAzureKeysSpeechService;
+            txtTranslationSecret.Text = user.AzureTranslationSecret ?? "";
+            chkUseTranslation.Checked = user.UseAzureKeysTranslationService;
+            txtOpenAiEndpoint.Text = user.AzureOpenAiEndpoint ?? "";
+            txtOpenAiSecret.Text = user.AzureOpenAiSecret ?? "";
+            txtOpenAiModel.Text = user.AzureOpenAiModel ?? "";
+            chkUseOpenAi.Checked = user.UseAzureKeysOpenAi;
+            txtBlobConnectionString.Text = user.AzureBlobConnectionString ?? "";
+            txtBlobName.Text = user.AzureBlobName ?? "";
+            chkUseBlob.Checked = user.UseAzureKeysBlobDetails;
             lblStatus.Text = "";
         }
 
@@ -178,22 +178,22 @@ namespace TextToSpeech
         {
             try
             {
-                var u = StaticCl.loggedUserObj;
-                u.AzureSpeechServiceSecret = txtSpeechSecret.Text.Trim();
-                u.UseAzureKeysSpeechService = chkUseSpeech.Checked;
-                u.AzureTranslationSecret = txtTranslationSecret.Text.Trim();
-                u.UseAzureKeysTranslationService = chkUseTranslation.Checked;
-                u.AzureOpenAiEndpoint = txtOpenAiEndpoint.Text.Trim();
-                u.AzureOpenAiSecret = txtOpenAiSecret.Text.Trim();
-                u.AzureOpenAiModel = txtOpenAiModel.Text.Trim();
-                u.UseAzureKeysOpenAi = chkUseOpenAi.Checked;
-                u.AzureBlobConnectionString = txtBlobConnectionString.Text.Trim();
-                u.AzureBlobName = txtBlobName.Text.Trim();
-                u.UseAzureKeysBlobDetails = chkUseBlob.Checked;
+                var user = StaticCl.loggedUserObj;
+                user.AzureSpeechServiceSecret = txtSpeechSecret.Text.Trim();
+                user.UseAzureKeysSpeechService = chkUseSpeech.Checked;
+                user.AzureTranslationSecret = txtTranslationSecret.Text.Trim();
+                user.UseAzureKeysTranslationService = chkUseTranslation.Checked;
+                user.AzureOpenAiEndpoint = txtOpenAiEndpoint.Text.Trim();
+                user.AzureOpenAiSecret = txtOpenAiSecret.Text.Trim();
+                user.AzureOpenAiModel = txtOpenAiModel.Text.Trim();
+                user.UseAzureKeysOpenAi = chkUseOpenAi.Checked;
+                user.AzureBlobConnectionString = txtBlobConnectionString.Text.Trim();
+                user.AzureBlobName = txtBlobName.Text.Trim();
+                user.UseAzureKeysBlobDetails = chkUseBlob.Checked;
 
                 using (var db = new text2speechDbContext())
                 {
-                    db.loggedUsers.Update(u);
+                    db.loggedUsers.Update(user);
                     db.SaveChanges();
                 }
                 AppTheme.StyleStatusLabel(lblStatus, "Saved.", AppTheme.Success);
