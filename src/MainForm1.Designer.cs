@@ -334,9 +334,9 @@ namespace TextToSpeech
             this.pnlOffer.Size = new Size(195, 48);
             this.pnlOffer.TabIndex = 8;
             this.pnlOffer.Tag = "offer";
-            this.pnlOffer.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlOffer.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlOffer.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlOffer.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlOffer.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlOffer.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbOffer
             //
@@ -348,7 +348,7 @@ namespace TextToSpeech
             this.pbOffer.TabIndex = 1;
             this.pbOffer.TabStop = false;
             this.pbOffer.Tag = "offer";
-            this.pbOffer.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbOffer.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblOffer
             //
@@ -361,7 +361,7 @@ namespace TextToSpeech
             this.lblOffer.TabIndex = 0;
             this.lblOffer.Tag = "offer";
             this.lblOffer.Text = "Get 9 Hrs FREE";
-            this.lblOffer.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblOffer.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlHelp
             //
@@ -378,9 +378,9 @@ namespace TextToSpeech
             this.pnlHelp.TabIndex = 7;
             this.pnlHelp.Tag = "help";
             this.pnlHelp.Visible = false;
-            this.pnlHelp.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlHelp.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlHelp.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlHelp.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlHelp.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlHelp.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbHelp
             //
@@ -392,7 +392,7 @@ namespace TextToSpeech
             this.pbHelp.TabIndex = 1;
             this.pbHelp.TabStop = false;
             this.pbHelp.Tag = "help";
-            this.pbHelp.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbHelp.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblHelp
             //
@@ -405,7 +405,7 @@ namespace TextToSpeech
             this.lblHelp.TabIndex = 0;
             this.lblHelp.Tag = "help";
             this.lblHelp.Text = "Help";
-            this.lblHelp.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblHelp.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlHistory
             //
@@ -421,9 +421,9 @@ namespace TextToSpeech
             this.pnlHistory.Size = new Size(195, 48);
             this.pnlHistory.TabIndex = 6;
             this.pnlHistory.Tag = "history";
-            this.pnlHistory.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlHistory.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlHistory.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlHistory.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlHistory.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlHistory.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbHistory
             //
@@ -435,7 +435,7 @@ namespace TextToSpeech
             this.pbHistory.TabIndex = 1;
             this.pbHistory.TabStop = false;
             this.pbHistory.Tag = "history";
-            this.pbHistory.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbHistory.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblHistory
             //
@@ -448,7 +448,7 @@ namespace TextToSpeech
             this.lblHistory.TabIndex = 0;
             this.lblHistory.Tag = "history";
             this.lblHistory.Text = "History";
-            this.lblHistory.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblHistory.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlUtility
             //
@@ -464,9 +464,9 @@ namespace TextToSpeech
             this.pnlUtility.Size = new Size(195, 48);
             this.pnlUtility.TabIndex = 4;
             this.pnlUtility.Tag = "utility";
-            this.pnlUtility.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlUtility.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlUtility.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlUtility.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlUtility.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlUtility.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbUtility
             //
@@ -478,7 +478,7 @@ namespace TextToSpeech
             this.pbUtility.TabIndex = 1;
             this.pbUtility.TabStop = false;
             this.pbUtility.Tag = "utility";
-            this.pbUtility.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbUtility.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblUtility
             //
@@ -491,7 +491,7 @@ namespace TextToSpeech
             this.lblUtility.TabIndex = 0;
             this.lblUtility.Tag = "utility";
             this.lblUtility.Text = "Utility";
-            this.lblUtility.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblUtility.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlDubbing
             //
@@ -507,9 +507,9 @@ namespace TextToSpeech
             this.pnlDubbing.Size = new Size(195, 48);
             this.pnlDubbing.TabIndex = 3;
             this.pnlDubbing.Tag = "dubbing";
-            this.pnlDubbing.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlDubbing.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlDubbing.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlDubbing.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlDubbing.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlDubbing.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbDubbing
             //
@@ -521,7 +521,7 @@ namespace TextToSpeech
             this.pbDubbing.TabIndex = 1;
             this.pbDubbing.TabStop = false;
             this.pbDubbing.Tag = "dubbing";
-            this.pbDubbing.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbDubbing.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblDubbing
             //
@@ -534,7 +534,7 @@ namespace TextToSpeech
             this.lblDubbing.TabIndex = 0;
             this.lblDubbing.Tag = "dubbing";
             this.lblDubbing.Text = "Dub Video";
-            this.lblDubbing.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblDubbing.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlDownloadVideo
             //
@@ -550,9 +550,9 @@ namespace TextToSpeech
             this.pnlDownloadVideo.Size = new Size(195, 48);
             this.pnlDownloadVideo.TabIndex = 9;
             this.pnlDownloadVideo.Tag = "downloadvideo";
-            this.pnlDownloadVideo.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlDownloadVideo.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlDownloadVideo.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlDownloadVideo.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlDownloadVideo.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlDownloadVideo.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbDownloadVideo
             //
@@ -564,7 +564,7 @@ namespace TextToSpeech
             this.pbDownloadVideo.TabIndex = 1;
             this.pbDownloadVideo.TabStop = false;
             this.pbDownloadVideo.Tag = "downloadvideo";
-            this.pbDownloadVideo.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbDownloadVideo.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblDownloadVideo
             //
@@ -577,7 +577,7 @@ namespace TextToSpeech
             this.lblDownloadVideo.TabIndex = 0;
             this.lblDownloadVideo.Tag = "downloadvideo";
             this.lblDownloadVideo.Text = "Download Video";
-            this.lblDownloadVideo.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblDownloadVideo.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlSpeechText
             //
@@ -593,9 +593,9 @@ namespace TextToSpeech
             this.pnlSpeechText.Size = new Size(195, 48);
             this.pnlSpeechText.TabIndex = 2;
             this.pnlSpeechText.Tag = "speechtext";
-            this.pnlSpeechText.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlSpeechText.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlSpeechText.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlSpeechText.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlSpeechText.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlSpeechText.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbSpeechText
             //
@@ -607,7 +607,7 @@ namespace TextToSpeech
             this.pbSpeechText.TabIndex = 1;
             this.pbSpeechText.TabStop = false;
             this.pbSpeechText.Tag = "speechtext";
-            this.pbSpeechText.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbSpeechText.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblSpeechText
             //
@@ -620,7 +620,7 @@ namespace TextToSpeech
             this.lblSpeechText.TabIndex = 0;
             this.lblSpeechText.Tag = "speechtext";
             this.lblSpeechText.Text = "Transcribe";
-            this.lblSpeechText.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblSpeechText.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlVoice
             //
@@ -636,9 +636,9 @@ namespace TextToSpeech
             this.pnlVoice.Size = new Size(195, 48);
             this.pnlVoice.TabIndex = 1;
             this.pnlVoice.Tag = "voice";
-            this.pnlVoice.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlVoice.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlVoice.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlVoice.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlVoice.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlVoice.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbVoice
             //
@@ -650,7 +650,7 @@ namespace TextToSpeech
             this.pbVoice.TabIndex = 1;
             this.pbVoice.TabStop = false;
             this.pbVoice.Tag = "voice";
-            this.pbVoice.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbVoice.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblVoice
             //
@@ -663,7 +663,7 @@ namespace TextToSpeech
             this.lblVoice.TabIndex = 0;
             this.lblVoice.Tag = "voice";
             this.lblVoice.Text = "Select Voice";
-            this.lblVoice.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblVoice.Click += new System.EventHandler(this.navItem_Click);
             //
             // pnlSpeech
             //
@@ -679,9 +679,9 @@ namespace TextToSpeech
             this.pnlSpeech.Size = new Size(195, 48);
             this.pnlSpeech.TabIndex = 0;
             this.pnlSpeech.Tag = "speech";
-            this.pnlSpeech.Click += new System.EventHandler(this.pbGoal_Click);
-            this.pnlSpeech.MouseEnter += new System.EventHandler(this.pnlMyGoals_MouseEnter);
-            this.pnlSpeech.MouseLeave += new System.EventHandler(this.pnlMyGoals_MouseLeave);
+            this.pnlSpeech.Click += new System.EventHandler(this.navItem_Click);
+            this.pnlSpeech.MouseEnter += new System.EventHandler(this.navPanel_MouseEnter);
+            this.pnlSpeech.MouseLeave += new System.EventHandler(this.navPanel_MouseLeave);
             //
             // pbSpeech
             //
@@ -693,7 +693,7 @@ namespace TextToSpeech
             this.pbSpeech.TabIndex = 1;
             this.pbSpeech.TabStop = false;
             this.pbSpeech.Tag = "speech";
-            this.pbSpeech.Click += new System.EventHandler(this.pbGoal_Click);
+            this.pbSpeech.Click += new System.EventHandler(this.navItem_Click);
             //
             // lblSpeech
             //
@@ -706,7 +706,7 @@ namespace TextToSpeech
             this.lblSpeech.TabIndex = 0;
             this.lblSpeech.Tag = "speech";
             this.lblSpeech.Text = "Text To Speech";
-            this.lblSpeech.Click += new System.EventHandler(this.pbGoal_Click);
+            this.lblSpeech.Click += new System.EventHandler(this.navItem_Click);
             //
             // ─── Uppercase section labels ───────────────────────────────────────
             this.lblNavCreate.Text = "CREATE";

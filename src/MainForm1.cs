@@ -882,7 +882,7 @@ namespace TextToSpeech
             }
         }
 
-        private void pbGoal_Click(object? sender, EventArgs e)
+        private void navItem_Click(object? sender, EventArgs e)
         {
             if (!StaticCl.initComplete)
             {
@@ -911,13 +911,13 @@ namespace TextToSpeech
             }
         }
 
-        private void activatePnl(Panel pnlMyGoals)
+        private void activatePnl(Panel navPanel)
         {
-            StaticCl.NavLog("activatePnl ENTER (tag=" + pnlMyGoals.Tag + ")");
+            StaticCl.NavLog("activatePnl ENTER (tag=" + navPanel.Tag + ")");
             // Layout is suspended for the whole switch, so the layout pass that ShowOnly asks for on
             // a first show waits until this outer resume performs it.
             flpMain.SuspendLayout();
-            switch (pnlMyGoals.Tag)
+            switch (navPanel.Tag)
             {
                 case "speech":     EnsureUcConvertText();    StaticCl.NavLog("after EnsureUcConvertText");    ShowOnly(StaticCl.ucConvertTextObj); UpdatePageHeader("Text to Speech", "AI Powered"); break;
                 case "voice":      EnsureUcSelectVoice();    StaticCl.NavLog("after EnsureUcSelectVoice");    ShowOnly(StaticCl.ucSelectVoiceObj); UpdatePageHeader("Select Voice", "400+ Voices"); break;
@@ -937,7 +937,7 @@ namespace TextToSpeech
             flpMain.ResumeLayout(performLayout: true);
             StaticCl.NavLog("activatePnl EXIT");
             // Keep the WPF sidebar highlight in sync.
-            var tag = pnlMyGoals.Tag?.ToString();
+            var tag = navPanel.Tag?.ToString();
             // The highlight and the remembered tag follow the last activated panel, which is what
             // WpfSidebar_NavItemClicked restores after Help or a blocked click.
             if (!string.IsNullOrEmpty(tag))
@@ -945,10 +945,10 @@ namespace TextToSpeech
                 _currentNavTag = tag;
                 _wpfSidebar?.SetActive(tag);
             }
-            ActivityStat.AddData(pnlMyGoals.Tag.ToString()!, 1, 0, 0);
+            ActivityStat.AddData(navPanel.Tag.ToString()!, 1, 0, 0);
         }
 
-        private void pnlMyGoals_MouseEnter(object sender, EventArgs e)
+        private void navPanel_MouseEnter(object sender, EventArgs e)
         {
             this.Cursor = Cursors.Hand;
             // The active item keeps its highlight colour. Hover only recolours inactive items.
@@ -958,7 +958,7 @@ namespace TextToSpeech
             }
         }
 
-        private void pnlMyGoals_MouseLeave(object sender, EventArgs e)
+        private void navPanel_MouseLeave(object sender, EventArgs e)
         {
             this.Cursor = Cursors.Default;
             if (sender is Panel p && p.BackColor != AppTheme.NavActiveBack)
@@ -1370,7 +1370,7 @@ namespace TextToSpeech
             pnlNavigation.SuspendLayout();
             try
             {
-                // Clearing removes the designer nav panels from the tree. pbGoal_Click is then
+                // Clearing removes the designer nav panels from the tree. navItem_Click is then
                 // reachable only from code, while the WPF sidebar handles navigation.
                 pnlNavigation.Controls.Clear();
                 pnlNavigation.Padding = new Padding(0);
