@@ -981,13 +981,13 @@ namespace TextToSpeech
                     context.SaveChanges();
                 }
 
-                List<clVoices> distinctValues = context.clVoices.ToList();
-                foreach (var clVoice in distinctValues)
+                List<clVoices> voices = context.clVoices.ToList();
+                foreach (var clVoice in voices)
                 {
                     // VoiceStyleNames is comma-separated. Each style is added once, so "a,b" and
                     // "b,c" give the list a, b, c in first-seen order. Entries are not trimmed.
-                    string[] arrValues = clVoice.VoiceStyleNames.Split(",");
-                    foreach (var value in arrValues)
+                    string[] styleNames = clVoice.VoiceStyleNames.Split(",");
+                    foreach (var value in styleNames)
                     {
                         if (StaticCl.liDistinctStyles.Contains(value) == false)
                         {
@@ -1324,10 +1324,10 @@ namespace TextToSpeech
                 {
                     // Only public, parameterless instance methods with these exact names are
                     // called. Overloads with parameters are not matched.
-                    var m = parent.GetType().GetMethod(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, null, Type.EmptyTypes, null);
-                    if (m != null)
+                    var method = parent.GetType().GetMethod(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, null, Type.EmptyTypes, null);
+                    if (method != null)
                     {
-                        try { m.Invoke(parent, null); } catch { /* swallow — refresh is idempotent */ }
+                        try { method.Invoke(parent, null); } catch { /* swallow — refresh is idempotent */ }
                     }
                 }
                 // Recurses through the whole control tree, including hidden UCs, so pages that are
