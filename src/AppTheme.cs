@@ -200,7 +200,7 @@ namespace TextToSpeech
             btn.FlatStyle = FlatStyle.Flat;
             btn.FlatAppearance.BorderSize = 0;
             btn.FlatAppearance.MouseOverBackColor = Color.FromArgb(22, 163, 74);
-            btn.FlatAppearance.MouseDownBackColor = Color.FromArgb(PaddingLarge, 140, 60);
+            btn.FlatAppearance.MouseDownBackColor = Color.FromArgb(16, 140, 60);
             btn.Font = FontSubheadBold;
             btn.Cursor = Cursors.Hand;
             if (btn.Height < 34) btn.Height = StandardButtonHeight;
