@@ -235,7 +235,7 @@ namespace TextToSpeech
             cmb.DropDownStyle = ComboBoxStyle.DropDownList;
             cmb.ItemHeight = ComboBoxItemHeight;
             // Only combos shorter than 36 px are raised. Taller ones keep their height.
-            if (cmb.Height < 36) cmb.Height = 36;
+            if (cmb.Height < ComboBoxOwnerDrawHeight) cmb.Height = ComboBoxOwnerDrawHeight;
         }
 
         public static void StyleLinkLabel(LinkLabel lnk)
