@@ -33,15 +33,15 @@ namespace TextToSpeech
         {
 
             // We pass the ApplicationData variable as parameter to get the path of the application data folder.
-            string LocalAppData = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "KaizenSpeechStudio");
+            string appDataFolder = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "KaizenSpeechStudio");
 
 
             // Now we will create the folder using the Directory class at the location specified above
-            Directory.CreateDirectory(LocalAppData);
+            Directory.CreateDirectory(appDataFolder);
 
 
             // We will combine the folder path with your file name
-            string dbPath = Path.Combine(LocalAppData, "app.db");
+            string dbPath = Path.Combine(appDataFolder, "app.db");
 
             // We will configure the application to use SQlite and pass database file path
             optionsBuilder.UseSqlite($"Data Source={dbPath}");
