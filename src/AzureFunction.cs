@@ -44,8 +44,7 @@ namespace TextToSpeech
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var responseContent = await response.Content.ReadAsStringAsync();
-                        return responseContent;
+                        return await response.Content.ReadAsStringAsync();
                     }
                     else
                     {
@@ -102,11 +101,9 @@ namespace TextToSpeech
                         System.Diagnostics.Debug.WriteLine(responseContent);
 
                         // Deserialize the string into an object
-                        var responseObj = JsonConvert.DeserializeObject<DtoAIResponse>(responseContent);
-
                         // The result is null when the success body is empty or the JSON literal
                         // null.
-                        return responseObj;
+                        return JsonConvert.DeserializeObject<DtoAIResponse>(responseContent);
                     }
                     else
                     {
@@ -119,8 +116,7 @@ namespace TextToSpeech
 
                     // return a error response { status, message}
                     {
-                        DtoAIResponse responseObj = new DtoAIResponse { status = "ERROR", message = "Contact Support" };
-                        return responseObj;
+                        return new DtoAIResponse { status = "ERROR", message = "Contact Support" };
                     }
                 }
             }
@@ -129,9 +125,7 @@ namespace TextToSpeech
                 // Log the error in case of an exception
                 System.Diagnostics.Debug.WriteLine($"Error. Message: {ex.Message}");
 
-                DtoAIResponse responseObj = new DtoAIResponse { status = "ERROR", message = ex.Message };
-
-                return responseObj;
+                return new DtoAIResponse { status = "ERROR", message = ex.Message };
             }
         }
     }
