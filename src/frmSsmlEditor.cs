@@ -145,11 +145,11 @@ namespace TextToSpeech
         {
             try
             {
-                using (var note_db = new text2speechDbContext())
+                using (var db = new text2speechDbContext())
                 {
                     // Only active voices are loaded, sorted by language and then name; this order
                     // is the one the voice combo's indexes rely on.
-                    _allVoices = note_db.clVoices
+                    _allVoices = db.clVoices
                         .Where(v => v.IsActive)
                         .OrderBy(v => v.PrimaryLang).ThenBy(v => v.DisplayName)
                         .ToList();
@@ -379,10 +379,10 @@ namespace TextToSpeech
             // Options
             seg.WrapInParagraph = chkWrapParagraph.Checked;
             seg.WrapInSentence = chkWrapSentence.Checked;
-            var overrideVal2 = cmbLangOverride.SelectedItem?.ToString() ?? "(none)";
+            var selectedLang = cmbLangOverride.SelectedItem?.ToString() ?? "(none)";
             // "(none)" is a display placeholder only; the segment stores an empty string to mean
             // no language override.
-            seg.LanguageOverride = overrideVal2 == "(none)" ? "" : overrideVal2;
+            seg.LanguageOverride = selectedLang == "(none)" ? "" : selectedLang;
 
             // Text
             seg.Text = txtSegmentText.Text ?? "";
