@@ -696,9 +696,8 @@ namespace TextToSpeech
                 .Select(s => s.Trim())
                 .ToList();
 
-            string match = styles.FirstOrDefault(s =>
+            return styles.FirstOrDefault(s =>
                 s.Equals(styleName, StringComparison.OrdinalIgnoreCase));
-            return match;
         }
         #endregion
 
