@@ -428,9 +428,9 @@ namespace TextToSpeech.Wpf.Views
                 {
                     if (response.status == "SUCCESS")
                     {
-                        StaticCl.CurrentCost    = Convert.ToDecimal(response.costIncurred);
-                        StaticCl.CurrentBalance = Convert.ToDecimal(response.currentBalance);
-                        StaticCl.StartBalance   = Convert.ToDecimal(response.startBalance);
+                        StaticCl.CurrentCost    = response.costIncurred;
+                        StaticCl.CurrentBalance = response.currentBalance;
+                        StaticCl.StartBalance   = response.startBalance;
                         return new MemoryStream(Convert.FromBase64String(response.convertedTxt));
                     }
                 }

@@ -154,15 +154,15 @@ namespace TextToSpeech.Wpf.Views
 
                     // Server values replace the local estimate; the figures worked out above are
                     // not stored.
-                    StaticCl.CurrentCost = Convert.ToDecimal(response.costIncurred);
-                    StaticCl.CurrentBalance = Convert.ToDecimal(response.currentBalance);
-                    StaticCl.StartBalance = Convert.ToDecimal(response.startBalance);
+                    StaticCl.CurrentCost = response.costIncurred;
+                    StaticCl.CurrentBalance = response.currentBalance;
+                    StaticCl.StartBalance = response.startBalance;
 
                     var bs = new BalanceSheet
                     {
                         StartBalance = StaticCl.StartBalance,
-                        ActCost = Convert.ToDecimal(StaticCl.CurrentCost),
-                        EndBalance = Convert.ToDecimal(StaticCl.CurrentBalance),
+                        ActCost = StaticCl.CurrentCost,
+                        EndBalance = StaticCl.CurrentBalance,
                         ActivityType = "Improve",
                         CreateTs = DateTime.Now,
                         TranslatedImprovedText = improved,

@@ -188,15 +188,15 @@ public partial class PromptView : UserControl
             if (response.status == "SUCCESS")
             {
                 var output = response.convertedTxt ?? "";
-                StaticCl.CurrentCost = Convert.ToDecimal(response.costIncurred);
-                StaticCl.CurrentBalance = Convert.ToDecimal(response.currentBalance);
-                StaticCl.StartBalance = Convert.ToDecimal(response.startBalance);
+                StaticCl.CurrentCost = response.costIncurred;
+                StaticCl.CurrentBalance = response.currentBalance;
+                StaticCl.StartBalance = response.startBalance;
 
                 var bs = new BalanceSheet
                 {
                     StartBalance = StaticCl.StartBalance,
-                    ActCost = Convert.ToDecimal(StaticCl.CurrentCost),
-                    EndBalance = Convert.ToDecimal(StaticCl.CurrentBalance),
+                    ActCost = StaticCl.CurrentCost,
+                    EndBalance = StaticCl.CurrentBalance,
                     ActivityType = "Script",
                     CreateTs = DateTime.Now,
                     CustomPrompt = promptForPayload,

@@ -144,19 +144,17 @@ public partial class TranslateView : UserControl
                 // A missing translation becomes an empty string, so the editor is cleared rather
                 // than left holding the source text.
                 var translated = (response.convertedTxt ?? "").Trim();
-                // Convert.ToDecimal throws on values it cannot parse; the outer catch then reports
-                // it and neither the editor nor the history changes.
-                StaticCl.CurrentCost = Convert.ToDecimal(response.costIncurred);
-                StaticCl.CurrentBalance = Convert.ToDecimal(response.currentBalance);
-                StaticCl.StartBalance = Convert.ToDecimal(response.startBalance);
+                StaticCl.CurrentCost = response.costIncurred;
+                StaticCl.CurrentBalance = response.currentBalance;
+                StaticCl.StartBalance = response.startBalance;
 
                 // The 50-character previews are plain prefixes; a 120-character text stores its
                 // first 50 characters, a 30-character text is stored whole.
                 var bs = new BalanceSheet
                 {
                     StartBalance = StaticCl.StartBalance,
-                    ActCost = Convert.ToDecimal(StaticCl.CurrentCost),
-                    EndBalance = Convert.ToDecimal(StaticCl.CurrentBalance),
+                    ActCost = StaticCl.CurrentCost,
+                    EndBalance = StaticCl.CurrentBalance,
                     ActivityType = "Translate",
                     CreateTs = DateTime.Now,
                     TranslatedImprovedText = translated,
